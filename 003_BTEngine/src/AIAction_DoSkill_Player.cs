@@ -1,0 +1,314 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AIAction_DoSkill_Player : AIAction
+{
+    private string _skillName = string.Empty;
+    public int _skillIndex = -1;
+    float _triggerPlayTimeDelta = 0;
+    float _triggerArriveTimeDelta = 0;
+    float _timeMoveDelta = 0;
+    public int _skillSection = 0;
+    public int _serialNumber = -1;
+    private emAIObjState _state = emAIObjState.aios_default;
+    private bool _init = false;
+    private bool _doSkill = false;
+    private bool _moveToTarget = true;
+    static Dictionary<string, int> s_nameToIndex;
+
+    public AIAction_DoSkill_Player(string skillName, bool moveTarget = true)
+		: base()
+	{
+        Init(skillName, moveTarget);
+	}
+	
+	public override void OnActive()
+	{
+        if (!_init) Debug.LogError("未初始化，检查代码！ AIAction_DoSkill");
+
+        _serialNumber = Common_SerialState.NewSerial();
+        _doSkill = false;
+        _timeMoveDelta = 0;
+
+        if (_moveToTarget)
+        {
+            _state = emAIObjState.aios_move_to_target;
+        }
+        else
+        {
+            _state = emAIObjState.aios_doskill;
+        }
+
+        if (!_aiObj._d_skill_cooldown(_skillIndex) && Quit(emChildIndex.ci_2))
+	    {
+		    return;
+	    }
+
+        if (!_aiObj._d_skill_enable(_skillIndex) && Quit(emChildIndex.ci_3))
+        {
+            return;
+        }
+
+        if (_aiObj._d_get_life() > _param._triggerLife / 10000f && Quit(emChildIndex.ci_7))
+        {
+            return;
+        }
+
+        if (!_aiObj._d_target_exist(_param._preSelect) && Quit(emChildIndex.ci_10))
+        {
+            return;
+        }
+
+        if (_aiObj.targetId > 0)
+        {
+            Vector3 targetPos = _aiObj._d_get_target_position(_aiObj.targetId);
+            Vector3 myPos = _aiObj._d_get_position();
+            float distance = Vector3.Distance(targetPos, myPos);
+            float skillRadius = GetSkillRadius();
+
+            if (skillRadius < distance && Quit(emChildIndex.ci_8))
+            {
+                return;
+            }
+        }
+
+        _triggerArriveTimeDelta = 0;
+        _triggerPlayTimeDelta = 0;
+	}
+
+	public override void OnDeactive()
+	{
+    }
+
+    public override void OnInterrupt()
+    {
+        if (Quit(emChildIndex.ci_6))
+        {
+        }
+    }
+
+	public override void Update(float timeDelta)
+    {
+        if (_aiObj._d_process_reset())
+        {
+            _aiObj.ResetActiveProcess();
+        }
+
+        _triggerPlayTimeDelta += timeDelta;
+        if (_param._triggerPlayTime > 0 && _triggerPlayTimeDelta > _param._triggerPlayTime)
+        {
+            _triggerPlayTimeDelta = 0;
+            if (Quit(emChildIndex.ci_9))
+            {
+                return;
+            }
+        }
+
+		switch (_state)
+		{
+			case emAIObjState.aios_move_to_target:
+				{
+                    _timeMoveDelta += timeDelta;
+                    if (_timeMoveDelta > _param._targetChangeTime)
+                    {
+                        _timeMoveDelta = 0;
+                        if (_param._targetSelectType == 1)
+                        {
+                            _aiObj.targetId = _aiObj._d_get_target_nearby(9999.9f);
+                        }
+                    }
+					
+					if (_aiObj.targetId > 0)
+					{
+                        _triggerArriveTimeDelta += timeDelta;
+                        if (_param._triggerArriveTime > 0 && _triggerArriveTimeDelta >= _param._triggerArriveTime)
+                        {
+                            _triggerArriveTimeDelta = 0;
+                            if (Quit(emChildIndex.ci_5))
+                            {
+                                return;
+                            }
+                        }
+
+						Vector3 targetPos = _aiObj._d_get_target_position(_aiObj.targetId);
+						Vector3 myPos = _aiObj._d_get_position();
+						float distance = Vector3.Distance(targetPos, myPos);
+                        float targetRadius = _aiObj._d_get_target_radius(_aiObj.targetId);
+                        float skillRadius = GetSkillRadius();
+
+						if (distance > targetRadius + skillRadius)
+						{
+							Vector3 dir = (myPos - targetPos);
+							dir.Normalize();
+							Vector3 radiusPos = targetPos + dir * (targetRadius + skillRadius * 0.8f);
+                            _aiObj._d_move_to(radiusPos, GetMoveType());
+						}
+						else
+						{
+							_aiObj._d_stop_move();
+							_state = emAIObjState.aios_doskill;
+						}
+					}
+					else
+					{
+						_aiObj.targetId = AIObj.WhoTargetMe(_aiObj);
+					}
+				}
+				break;
+			case emAIObjState.aios_doskill:
+                {
+                    if (!_doSkill)
+                    {
+                        if (!_aiObj._d_skill_cooldown(_skillIndex) && Quit(emChildIndex.ci_2))
+                        {
+                            return;
+                        }
+                        _aiObj._d_rotate_to_target(_aiObj.targetId);
+                        _doSkill = _aiObj._d_doskill(_skillIndex, 1, _skillSection, _serialNumber);
+
+                        if (_doSkill)
+                        {
+                            if (Quit(emChildIndex.ci_1))
+                            {
+                                return;
+                            }
+                        }
+                        else
+                        {
+                            if (!_aiObj._d_skill_energy_cost(_skillIndex) && Quit(emChildIndex.ci_4))
+                            {
+                                return;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (!_aiObj._d_skill_running() && Quit(emChildIndex.ci_0))
+                        {
+                            return;
+                        }
+                    }
+                }
+                break;
+		}
+	}
+
+    public int GetMoveType()
+    {
+        if (_skillIndex == 0)
+        {
+            return _aiObj.param._arrivedNormalAtkDistanceMoveType;
+        }
+        else
+        {
+            return _aiObj.param._arrivedSkillDistanceMoveType;
+        }
+    }
+
+    public float GetSkillRadius()
+    {
+        float skillRadius = 0;
+        switch (_skillIndex)
+        {
+            case 0:
+                {
+                    if (_skillSection == 0)
+                    {
+                        skillRadius = _aiObj.param._atk1Dist;
+                    }
+                    else if (_skillSection == 1)
+                    {
+                        skillRadius = _aiObj.param._atk2Dist;
+                    }
+                    else if (_skillSection == 2)
+                    {
+                        skillRadius = _aiObj.param._atk3Dist;
+                    }
+                    else if (_skillSection == 3)
+                    {
+                        skillRadius = _aiObj.param._atk4Dist;
+                    }
+                }
+                break;
+            case 1:
+                {
+                    skillRadius = _aiObj.param._skill1Dist;
+                }
+                break;
+            case 2:
+                {
+                    skillRadius = _aiObj.param._skill2Dist;
+                }
+                break;
+            case 3:
+                {
+                    skillRadius = _aiObj.param._skill3Dist;
+                }
+                break;
+            case 4:
+                {
+                    skillRadius = _aiObj.param._skill4Dist;
+                }
+                break;
+        }
+        return skillRadius;
+    }
+
+    private void Init(string skillName, bool moveToTarget = true)
+    {
+        _init = true;
+        _moveToTarget = moveToTarget;
+        _skillName = skillName;
+
+        switch (skillName)
+        {
+            case "atk1":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_atk1;
+                    _skillSection = 0;
+                }
+                break;
+            case "atk2":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_atk1;
+                    _skillSection = 1;
+                }
+                break;
+            case "atk3":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_atk1;
+                    _skillSection = 2;
+                }
+                break;
+            case "atk4":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_atk1;
+                    _skillSection = 3;
+                }
+                break;
+            case "skill1":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_skill1;
+                }
+                break;
+            case "skill2":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_skill2;
+                }
+                break;
+            case "skill3":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_skill3;
+                }
+                break;
+            case "skill4":
+                {
+                    _skillIndex = (int)emAIObjSkillIndex.aios_skill4;
+                }
+                break;
+            default:
+                _skillIndex = -1;
+                Debug.LogError("invalid skill name!"); break;
+        }
+    }
+}

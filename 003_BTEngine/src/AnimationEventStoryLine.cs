@@ -1,0 +1,22 @@
+/*
+ * Receives animation events through OnEvent and NewEvent, but both leave the string unused.
+ */
+using UnityEngine;
+using StoryLine;
+
+public class AnimationEventStoryLine : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+	public void OnEvent(string str)
+    {
+	}
+
+	public void NewEvent(string str)
+	{
+	}
+}

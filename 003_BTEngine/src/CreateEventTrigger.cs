@@ -1,0 +1,18 @@
+using UnityEngine;
+using DG.Tweening;
+using MXGame;
+
+/// <summary>
+/// 事件触发器
+/// </summary>
+public class CreateEventTrigger : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

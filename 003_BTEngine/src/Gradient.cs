@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+[AddComponentMenu("UI/Effects/Gradient")]
+public class Gradient : BaseVertexEffect
+{
+    /// <summary>
+    /// Top color.
+    /// </summary>
+    public Color32 topColor = Color.white;
+    /// <summary>
+    /// Bottom color.
+    /// </summary>
+    public Color32 bottomColor = Color.black;
+
+    public override void ModifyVertices(List<UIVertex> vertexList)
+    {
+        if (!IsActive())
+        {
+            return;
+        }
+
+        int count = vertexList.Count;
+        if (count > 0)
+        {
+            float bottomY = vertexList[0].position.y;
+            float topY = vertexList[0].position.y;
+
+            for (int i = 1; i < count; i++)
+            {
+                float y = vertexList[i].position.y;
+                if (y > topY)
+                {
+                    topY = y;
+                }
+                else if (y < bottomY)
+                {
+                    bottomY = y;
+                }
+            }
+
+            var uiElementHeight = topY - bottomY;
+
+            for (int i = 0; i < count; i++)
+            {
+                UIVertex uiVertex = vertexList[i];
+                uiVertex.color = Color32.Lerp(bottomColor, topColor, (uiVertex.position.y - bottomY) / uiElementHeight);
+                vertexList[i] = uiVertex;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine; 
+
+
+public class NoDestroy : MonoBehaviour 
+{	
+    void Awake()
+	{
+		DontDestroyOnLoad(this.gameObject);
+		enabled = false;
+	}
+}
