@@ -198,7 +198,7 @@ namespace ServerNav
             Vector3 skip = dst;
             for (int i = 1; i <= times; ++i)
             {
-                Vector3 tmp = Utils.Multi(dir, i);
+                Vector3 tmp = Utils.Multi(dir, i * minDis);
                 Vector3 p = Vector3.zero;
                 p.x = src.x + tmp.x;
                 p.z = src.z + tmp.z;

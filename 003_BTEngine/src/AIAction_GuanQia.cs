@@ -1,6 +1,4 @@
 using System;
-using Cross;
-using MXGame;
 using UnityEngine;
 
 public class AIAction_GuanQia : AIAction

@@ -2,7 +2,6 @@
  * Receives animation events through OnEvent and NewEvent, but both leave the string unused.
  */
 using UnityEngine;
-using StoryLine;
 
 public class AnimationEventStoryLine : MonoBehaviour {
 

@@ -3,7 +3,6 @@
  * When reported deaths bring that count to zero, it schedules the next wave two seconds later.
  */
 using UnityEngine;
-using MX;
 
 public class BattleUnitBuilder:MonoBehaviour
 {

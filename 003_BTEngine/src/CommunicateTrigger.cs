@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using DG.Tweening;
-using MXGame;
 using Aperture;
 using Vectrosity;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using MXGame;
 using Aperture;
 using Vectrosity;
 using UnityEngine.UI;

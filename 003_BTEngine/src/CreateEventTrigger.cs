@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using MXGame;
 
 /// <summary>
 /// 事件触发器

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MuGame;
 
 public class CreateScene
 {
@@ -71,15 +70,15 @@ public class CreateScene
 
 
     public delegate void BrithPlayerPointDelegate(ObjectParam op);
-    public static BrithPlayerPointDelegate BrithCommunicateEvent;//出生通讯
-    public static BrithPlayerPointDelegate BrithPlayerPointEvent;//出生点 
-    public static BrithPlayerPointDelegate BrithRemotePlayerPointEvent;//出生点 远端玩家
+    public static global::BrithPlayerPointDelegate BrithCommunicateEvent;//出生通讯
+    public static global::BrithPlayerPointDelegate BrithPlayerPointEvent;//出生点 
+    public static global::BrithPlayerPointDelegate BrithRemotePlayerPointEvent;//出生点 远端玩家
 
 
     public delegate void VoidStrStrCallBackDelegate(string eventID,string msg);
-    public static VoidStrStrCallBackDelegate BrithEventTriggerEvent;//事件触发 出生
+    public static global::VoidStrStrCallBackDelegate BrithEventTriggerEvent;//事件触发 出生
 
-    public static BrithPlayerPointDelegate BrithBossAnimationEvent;//出生boss动画
+    public static global::BrithPlayerPointDelegate BrithBossAnimationEvent;//出生boss动画
 
 
     public delegate void VoidBoolDelegate(bool a);
@@ -119,7 +118,7 @@ public class CreateScene
 
 
     //当一个通讯人员出生
-    public static void SetWaveGroupCommunicate(int communicateWaveGroup, GameObject communicateObject, ObjectParam op)
+    public static void SetWaveGroupCommunicate(int communicateWaveGroup, GameObject communicateObject, ObjectParam op = null)
     {
         mCurrentCommunicateWave = communicateWaveGroup / 100;
         if (!mRunningCommunicateObjectList.ContainsKey(communicateWaveGroup))

@@ -2118,9 +2118,6 @@ public class EntityController : MonoBehaviour {
 }
 
 
-public delegate void VoidVector3Delegate(Vector3 pos);
-
-public delegate void VoidEntityController(EntityController ec);
 
 /// <summary>
 /// 角色骨骼
@@ -2156,14 +2153,4 @@ public enum emEntityParts
 	ep_max
 }
 
-/// <summary>
-/// 移动模式
-/// </summary>
-public enum emMoveDir
-{
-	md_forward, // 面向目标点移动
-	
-	md_left,
-	
-	md_right
-}
+

@@ -182,9 +182,9 @@ public class Event_SetCompressTips : CutsceneEvent
         Transform text = compressTips.transform.FindChild("Text");
         if (text != null)
         {
-            UILabel tmpText = text.GetComponent<UILabel>();
-            tmpText.text = mText;
-            tmpText.fontSize = mTextSize;
+            UILabel textLabel = text.GetComponent<UILabel>();
+            textLabel.text = mText;
+            textLabel.fontSize = mTextSize;
             text.localPosition = StoryLinePrefab.OffsetToPosition(mTextPosition);
         }
 
@@ -205,9 +205,9 @@ public class Event_SetCompressTips : CutsceneEvent
         Transform tmpname = compressTips.transform.FindChild("Name");
         if (tmpname != null)
         {
-            UILabel tmpText = tmpname.GetComponent<UILabel>();
-            tmpText.text = mName;
-            tmpText.fontSize = mNameSize;
+            UILabel nameLabel = tmpname.GetComponent<UILabel>();
+            nameLabel.text = mName;
+            nameLabel.fontSize = mNameSize;
             tmpname.localPosition = StoryLinePrefab.OffsetToPosition(mNamePosition);
         }
 

@@ -157,6 +157,14 @@ public enum eThreeParam{
 	doublehit = 13,
 }
 
+public enum emAIObjSkillIndex{
+	aios_atk1 = 0,
+	aios_skill1 = 1,
+	aios_skill2 = 2,
+	aios_skill3 = 3,
+	aios_skill4 = 4,
+}
+
 public enum emAIObjState{
 	aios_sleep = 0,
 	aios_search_target = 1,
@@ -164,6 +172,8 @@ public enum emAIObjState{
 	aios_move_to_target = 3,
 	aios_doskill = 4,
 	aios_default = 5,
+	aios_use_skill = 6,
+	aios_dead = 7,
 }
 
 public enum emAIStateTemp{
@@ -172,6 +182,10 @@ public enum emAIStateTemp{
 	ast_move_to_target = 2,
 	ast_do_sklii = 3,
 	ast_sleep = 4,
+}
+
+public enum emActiveProcessIndex{
+	apt_1Fight = 1,
 }
 
 public enum emChildIndex{
@@ -189,18 +203,17 @@ public enum emChildIndex{
 	ci_count = 11,
 }
 
+public enum emDodgeDir{
+	dd_forward = 0,
+	dd_back = 1,
+	dd_left = 2,
+	dd_right = 3,
+}
+
 public enum emDodgeType{
 	dt_atk = 0,
 	dt_def = 1,
 	dt_default = 2,
-}
-
-public enum emEntityParts{
-	et_body = 0,
-	et_weapon_left = 1,
-	et_weapon_right = 2,
-	et_weapon_back = 3,
-	et_count = 4,
 }
 
 public enum emMoveDir{

@@ -97,7 +97,7 @@ public class GuideElement : MonoBehaviour
     {
         for (int i = 0; i < guideCondition.Count; i++)
         {
-            if (this.conditionType == enGuideConditionType.or)
+            if (this.conditionType == enGuideConditionType.matchAny)
             {
                 if (evt == guideCondition[i])
                 {
@@ -122,7 +122,7 @@ public class GuideElement : MonoBehaviour
                 return false;
             }
         }
-        if (conditionType == enGuideConditionType.or)
+        if (conditionType == enGuideConditionType.matchAny)
         {
             return false;
         }

@@ -176,7 +176,7 @@ public class LocalResMgr
 			if(wwwDirty) {
 				frontLoadingWWWCount = 0;
 				for(eOrder odr = eOrder.o_ui; odr < eOrder.o_max; ++odr) {
-					if(odr >= eOrder.o_bg) {
+					if(odr >= eOrder.o_back) {
 						// 背景显示级别的加载请求只在背景显示时再接入，不统计在内
 						continue;
 					}
@@ -426,7 +426,7 @@ public class LocalResMgr
 		}
 	}
 
-	public void DiscardUsage(object sobj,string path,Object obj)
+	public void DiscardUsage(object sobj,string path,Object obj = null)
 	{
 		if(!string.IsNullOrEmpty(path) && !m_dictLocalResource.ContainsKey(path))
 		{
@@ -500,7 +500,7 @@ public class LocalResMgr
 		}
 		}
 		
-		loaded.Release();
+		loaded.Release(false);
 	}
 	
 	public void CheckSyncAsset(cDownloadInfo loaded) {

@@ -466,9 +466,9 @@ public class Main : MonoBehaviour
         }
 
 
-        NetProcess.AddCallback_CS2C((byte)PROTOCOL_CS2C.PING, NetProcess.onPing);
-        NetProcess.AddCallback_CS2C((byte)PROTOCOL_CS2C.PROXY, NetProcess.onProxy);
-        NetProcess.AddCallback_CS2C((byte)PROTOCOL_CS2C.GAMESTATUS, NetProcess.onGameStatus);
+        NetProcess.AddCallback_CS2C((byte)CS2CProtocol.CS2C_Ping, NetProcess.onPing);
+        NetProcess.AddCallback_CS2C((byte)CS2CProtocol.CS2C_Proxy, NetProcess.onProxy);
+        NetProcess.AddCallback_CS2C((byte)CS2CProtocol.CS2C_GameStatus, NetProcess.onGameStatus);
 
         _serverProtocolSerial = 1;
         _clientProtocolSerial = 0;
@@ -485,9 +485,9 @@ public class Main : MonoBehaviour
     public static void StopNetWork()
     {
 
-        NetProcess.RemoveCallback_CS2C((byte)PROTOCOL_CS2C.PING, NetProcess.onPing);
-        NetProcess.RemoveCallback_CS2C((byte)PROTOCOL_CS2C.PROXY, NetProcess.onProxy);
-        NetProcess.RemoveCallback_CS2C((byte)PROTOCOL_CS2C.GAMESTATUS, NetProcess.onGameStatus);
+        NetProcess.RemoveCallback_CS2C((byte)CS2CProtocol.CS2C_Ping, NetProcess.onPing);
+        NetProcess.RemoveCallback_CS2C((byte)CS2CProtocol.CS2C_Proxy, NetProcess.onProxy);
+        NetProcess.RemoveCallback_CS2C((byte)CS2CProtocol.CS2C_GameStatus, NetProcess.onGameStatus);
 
 
         _serverProtocolSerial = 1;
@@ -515,7 +515,7 @@ public class Main : MonoBehaviour
             StopBSNetWork();
         }
 
-        NetProcessBS.AddCallback_BS2C((byte)PROTOCOL_CS2B.PING, NetProcessBS.onPing);
+        NetProcessBS.AddCallback_BS2C((byte)BS2CProtocol.BS2C_Ping, NetProcessBS.onPing);
 
         _bsPingTime = System.DateTime.Now;
 
@@ -530,7 +530,7 @@ public class Main : MonoBehaviour
     public static void StopBSNetWork()
     {
 
-        NetProcessBS.RemoveCallback_BS2C((byte)PROTOCOL_CS2B.PING, NetProcessBS.onPing);
+        NetProcessBS.RemoveCallback_BS2C((byte)BS2CProtocol.BS2C_Ping, NetProcessBS.onPing);
 
         _bsPingTime = System.DateTime.Now;
         _bsOnRecvData -= NetProcessBS.onRecvData;

@@ -3,7 +3,6 @@
  * itself.
  */
 using UnityEngine;
-using RaldaVel.PublicMethod;
 
 public class PlayGuidObject : MonoBehaviour {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TestGMD;
 
 public class RunHorseEffect : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MX;
 
 /// <summary>
 /// 技能表 加载

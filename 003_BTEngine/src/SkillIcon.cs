@@ -18,18 +18,18 @@ public class SkillIcon : MonoBehaviour
 
 	public void OnPressed()
 	{
-		EventDispatcher.Dispatch<UnityEngine.Object, int>((int)UIEventType.UIEvent_SkillIconMsg, this, 1);
+		EventDispatcher.Dispatch((int)UIEventType.UIEvent_SkillIconMsg, this, 1);
     }
 
 	public void OnClicked()
 	{
-		EventDispatcher.Dispatch<UnityEngine.Object, int>((int)UIEventType.UIEvent_SkillIconMsg, this, 0);
+		EventDispatcher.Dispatch((int)UIEventType.UIEvent_SkillIconMsg, this, 0);
 	}
 
 
 	public void OnDraged()
 	{
-		EventDispatcher.Dispatch<UnityEngine.Object, int>((int)UIEventType.UIEvent_SkillIconMsg, this, 0);
+		EventDispatcher.Dispatch((int)UIEventType.UIEvent_SkillIconMsg, this, 0);
     }
 
 }

@@ -23,7 +23,7 @@ public class SpwanInPoolRoot
 			}
 			Dictionary<string, LoadModelToPool.ToLoadInfo> dictionary = new Dictionary<string, LoadModelToPool.ToLoadInfo>();
 			LoadModelToPool.ParseResNameToPath(LoadModelToPool.LoadPrefabType.effect, effectName, dictionary);
-			LoadModelToPool.sceneModelLoader.LoadToPool(dictionary, callback, param);
+			LoadModelToPool.sceneModelLoader.LoadToPool(dictionary, callback, param, null);
 		}
 	}
 }

@@ -34,7 +34,7 @@ public class StorySpwanPrefab
         for (int i = 0, max = spa.Length; i < max; i++)
         {
             Event_SpawnObject temp = spa[i];
-            if (temp.spwanType == eSpwanPoolName.enemyPool)
+            if (temp.spwanType == eSpwanPoolName.entityPool)
             {
                 if (!temp.isPlayer)
                 {

@@ -9,7 +9,6 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using MX;
 using UnityEngine;
 
 public class TableMgr

@@ -5,7 +5,6 @@
  * stores the label texts and finds the UIWrapper that OnClick notifies after repainting through
  * SetTagState.
  */
-using MX;
 using UnityEngine;
 
 

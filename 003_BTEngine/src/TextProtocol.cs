@@ -24,7 +24,7 @@ public class TextProtocol{
 	{
 		mData = new System.Byte[1024*512];
 		mOffset = 0;
-		mData[mOffset] = (byte)TextProtocolDataType.tdt_string;
+		mData[mOffset] = (byte)TextProtocolDataType.TPDT_String;
 		mOffset++;
 		
 		byte[] temp = System.Text.Encoding.UTF8.GetBytes(name);
@@ -38,7 +38,7 @@ public class TextProtocol{
 	
 	public void push( int value )
 	{
-		mData[mOffset] = (byte)TextProtocolDataType.tdt_int;
+		mData[mOffset] = (byte)TextProtocolDataType.TPDT_Integer;
 		mOffset++;
 		System.Array.Copy( System.BitConverter.GetBytes(value),0,mData,mOffset,4 );
 		mOffset += 4;	
@@ -46,7 +46,7 @@ public class TextProtocol{
 	
 	public void push( float value )
 	{
-		mData[mOffset] = (byte)TextProtocolDataType.tdt_float;
+		mData[mOffset] = (byte)TextProtocolDataType.TPDT_Float;
 		mOffset++;
 		System.Array.Copy( System.BitConverter.GetBytes(value),0,mData,mOffset,4 );
 		mOffset += 4;
@@ -54,7 +54,7 @@ public class TextProtocol{
 	
 	public void push( string value )
 	{
-		mData[mOffset] = (byte)TextProtocolDataType.tdt_string;
+		mData[mOffset] = (byte)TextProtocolDataType.TPDT_String;
 		mOffset++;
 		
 		byte[] temp = System.Text.Encoding.UTF8.GetBytes(value);

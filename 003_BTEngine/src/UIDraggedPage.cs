@@ -8,7 +8,6 @@
  * bounds when flagged and applies focus requests made by moveToTarget and MoveToPos.
  */
 using UnityEngine;
-using MXGame;
 
 public class UIDraggedPage : MonoBehaviour
 {

@@ -373,11 +373,6 @@ public delegate void VoidEntityController(EntityController controller);
 /// </summary>
 public delegate void VoidIdentityObjectDelegate(int eventIdentity, UnityEngine.Object obj);
 
-public interface StrategyMove
-{
-    bool doStrategyMove(BTEngine.AIActor aiObj, Assistant.AssistantData data);
-}
-
 /// <summary>
 /// Implicit values 0 to 3, so reordering the members changes any stored numbers.
 /// </summary>
@@ -704,20 +699,6 @@ public enum SystemPromptType{
 	ui_just_opened = 3,
 	ui_sys_reward =4,
 	ui_sys_over = 100, 
-}
-
-
-public enum SystemResult
-{
-    enSyscfgerr = 0,
-    enSysopen = 1,
-    enSysnodisplay = 2,
-    enSysenovipdisplay = 3,
-    enSyslevelnoenough = 4,
-    enSysviplevelnoenough = 5,
-    enSysnodungeon = 6,
-    param1 = 7,
-    param2 = 8,
 }
 
 

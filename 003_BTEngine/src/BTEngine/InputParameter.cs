@@ -1,0 +1,8 @@
+namespace BTEngine
+{
+    public class InputParameter
+    {
+        public AIActor mSelf;
+        public string mExtraParamer;
+    }
+}

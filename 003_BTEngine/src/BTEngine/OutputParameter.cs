@@ -1,0 +1,7 @@
+namespace BTEngine
+{
+    public class OutputParameter
+    {
+        public AIState mState;
+    }
+}

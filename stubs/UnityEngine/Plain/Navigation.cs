@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine navigation (NavMeshAgent, NavMesh, NavMeshHit): plain, every point counts as on the mesh; an agent keeps its destination and moves only through Move.
+namespace UnityEngine
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete,
+        PathPartial,
+        PathInvalid
+    }
+
+    public partial struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+        public bool hit { get; set; }
+    }
+
+    public static partial class NavMesh
+    {
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, hit = true };
+            return true;
+        }
+
+        public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, hit = true };
+            return true;
+        }
+    }
+
+    public partial class NavMeshAgent : Behaviour
+    {
+        public float speed { get; set; } = 3.5f;
+        public float stoppingDistance { get; set; }
+        public Vector3 destination { get; set; }
+        public bool hasPath { get; private set; }
+        public bool isStopped { get; private set; }
+
+        public NavMeshPathStatus pathStatus
+        {
+            get { return NavMeshPathStatus.PathComplete; }
+        }
+
+        public float remainingDistance
+        {
+            get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            hasPath = true;
+            isStopped = false;
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            hasPath = false;
+        }
+
+        public void Stop()
+        {
+            isStopped = true;
+        }
+
+        public void Resume()
+        {
+            isStopped = false;
+        }
+
+        public void Move(Vector3 offset)
+        {
+            transform.position += offset;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Plays the host's part for the tests: a fresh player loop, the game's paths under one temporary folder,
+// the shipped Resources, and bundles built from the shipped plain files where the Android package holds them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+static class Host
+{
+    public static readonly string Repo = FindRepo();
+    public static readonly string Root = Path.Combine(Path.GetTempPath(), "btengine-tests-" + Environment.ProcessId);
+
+    // The folder that jar:file://<dataPath>!/assets/ reads.
+    public static string Assets
+    {
+        get { return Path.Combine(Root, "Data", "assets"); }
+    }
+
+    public static void Reset()
+    {
+        PlayerLoop.Reset();
+        Application.dataPath = Path.Combine(Root, "Data");
+        Application.persistentDataPath = Path.Combine(Root, "Persistent");
+        Directory.CreateDirectory(Assets);
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Resources.Roots = new List<string> { Path.Combine(Repo, "003_BTEngine", "Resources") };
+    }
+
+    // Builds the bundle <assetPath> (e.g. "Settings/startcfg.Unity3D") from a folder of plain files under 003_BTEngine/Data.
+    public static void PlaceBundle(string dataFolder, string assetPath)
+    {
+        string zip = Path.Combine(Assets, assetPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(zip));
+        AssetBundle.BuildFromFolder(Path.Combine(Repo, "003_BTEngine", "Data", dataFolder), zip);
+    }
+
+    static string FindRepo()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "BTEngine.sln")))
+            dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+}
