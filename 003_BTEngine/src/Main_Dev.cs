@@ -42,6 +42,7 @@ public class Main_Dev : MonoBehaviour {
 		GlobalVariable_Unity.cameraTips = UICamera.FindCameraForLayer(LayerMask.NameToLayer ("tips"));
 
 		Application.targetFrameRate = 30;
+		WWWResourceManager.AddLoadTask("res_dll", Main.GetGameMianPath("GameMain.dll"), OnDLLLoadFinished, true);
 		_pdbLoad = true;
 
 		WWWResourceManager.DoLoadTask ();

@@ -73,6 +73,7 @@ public class cDownloadInfo
 
     public static string getPathUrl(bool bLoadingAsRuntime, string path)
     {
+        LocalResMgr resMgr = LocalResMgr.Instance; // its first use sets m_strResUrl
         string pathUrl = LocalResMgr.m_strResUrl + path;
         if (!bLoadingAsRuntime)
         {

@@ -1,0 +1,58 @@
+// The host of the program's start: does Unity's part and no more. As the game's packager it places the
+// GameMain.dll where Main finds it (encrypted as GameMain.dll.bytes for Main, plain for the developer twin
+// Main_Dev); as the engine it creates the scene objects Main needs, runs the player loop and exits.
+//   dotnet run --project examples/Start [frames] [--dev]
+using System;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        int frames = args.Length > 0 && args[0] != "--dev" ? int.Parse(args[0]) : 100;
+        bool dev = Array.IndexOf(args, "--dev") >= 0;
+
+        string root = Path.Combine(Path.GetTempPath(), "btengine-start");
+        Application.dataPath = Path.Combine(root, "Data");
+        Application.persistentDataPath = Path.Combine(root, "Persistent");
+        string assets = Path.Combine(Application.dataPath, "assets");
+        Directory.CreateDirectory(assets);
+        Directory.CreateDirectory(Application.persistentDataPath);
+
+        byte[] dll = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "GameMain.dll"));
+        File.WriteAllBytes(Path.Combine(assets, "GameMain.dll"), dll);
+        ResourcesVersion.EncryptDll(dll, "1.98.99");
+        File.WriteAllBytes(Path.Combine(assets, "GameMain.dll.bytes"), dll);
+
+        // The scene: the start object and its log overlay, set up as the scene file holds them.
+        GameObject myDebug = new GameObject("MyDebug");
+        myDebug.AddComponent<MyDebug>();
+        GameObject start = new GameObject(dev ? "Main_Dev" : "Main");
+        start.SetActive(false);
+        if (dev)
+        {
+            Main_Dev mainDev = start.AddComponent<Main_Dev>();
+            mainDev._runType = emRunType.rt_multiplayer_dev;
+            mainDev._guiSkin = new GUISkin();
+        }
+        else
+        {
+            start.AddComponent<Main>().mMyDebugGameObject = myDebug;
+        }
+        start.SetActive(true);
+
+        for (int i = 0; i < frames; i++)
+        {
+            PlayerLoop.Frame();
+            if (dev && i == frames / 2)
+            {
+                // The player picks a role on the developer twin's picker.
+                GUI.PressButton("剑侠");
+            }
+        }
+        Console.WriteLine("ran {0} frames ({1:0.00} s of game time)", Time.frameCount, Time.time);
+        PlayerLoop.Quit();
+        return 0;
+    }
+}
