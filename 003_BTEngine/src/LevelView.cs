@@ -44,7 +44,7 @@ public class LevelView : MonoBehaviour
 
     System.Collections.IEnumerator loadLevel(string txt)
     {
-        WWW www = new WWW("http://203.0.113.24/bundles/" + txt + ".Unity3D");
+        WWW www = new WWW(c_savefile.instance.GetString("LevelView.bundleUrl") + txt + ".Unity3D");
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {

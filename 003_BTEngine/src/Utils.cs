@@ -11,6 +11,11 @@ using System.Text;
 
 public class Utils
 {
+    static Utils()
+    {
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+    }
+
     public static string EncodeString(byte[] buffer, int offset, int nLen)
     {
         // nLen counts source bytes, not characters, and the converted UTF-8 bytes may differ in
@@ -232,10 +237,9 @@ public class _Int
         {
             if (Mathf.Abs((mPartA / (mPartA + mPartB)) - mProportion) > 0.0001f)
                 return 0;
-            // Adding 0.1 before truncating absorbs float rounding. For example, 7 with ratio 0.3
-            // splits into about 2.1 and 4.9. Their sum can come out just under 7, and without the
-            // 0.1 the cast would give 6.
-            return (int)(mPartA + mPartB + 0.1f);
+            // Rounding absorbs float error. For example, 7 with ratio 0.3 splits into about 2.1
+            // and 4.9. Their sum can come out just under 7, and a plain cast would give 6.
+            return Mathf.RoundToInt(mPartA + mPartB);
         }
         set
         {

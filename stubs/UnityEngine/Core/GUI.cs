@@ -55,7 +55,7 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
 
-        // Stand-in: the next Button/RepeatButton (GUI or GUILayout) drawn with this text returns true, once.
+        // Stand-in: the next Button/RepeatButton (GUI or GUILayout) drawn with this text returns true, once; a Toggle flips.
         public static void PressButton(string text)
         {
             s_Pressed.Add(text);
@@ -96,8 +96,8 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
 
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
+        public static bool Toggle(Rect position, bool value, string text) { return DoButton(text) != value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return DoButton(text) != value; }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextField(Rect position, string text, int maxLength) { return text; }
         public static string TextField(Rect position, string text, GUIStyle style) { return text; }

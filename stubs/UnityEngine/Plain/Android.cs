@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaObject/AndroidJavaClass: plain, no Java side; every call answers the type's default (null, 0, false).
+// Stand-in for UnityEngine.AndroidJavaObject/AndroidJavaClass: plain, no Java side; every call answers empty text or the type's default (0, false, null).
 namespace UnityEngine
 {
     public partial class AndroidJavaObject
@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return typeof(ReturnType) == typeof(string) ? (ReturnType)(object)string.Empty : default(ReturnType);
         }
 
         public void CallStatic(string methodName, params object[] args)
@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return typeof(ReturnType) == typeof(string) ? (ReturnType)(object)string.Empty : default(ReturnType);
         }
     }
 
