@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,46 @@ public class StartTests
         Assert.Contains("GameMain started from Main", logs);
         Assert.Contains("GameMain timer: 50 frames", logs);
         Assert.True(MyDebug._isDebug);
+    }
+
+    [Fact]
+    public void MainDevPicksARoleAndSendsOnItsOwnLink()
+    {
+        Host.Reset();
+        GameServer.Server server = new GameServer.Server();
+        server.Start(0, 0);
+        try
+        {
+            // The game logic's part: show the picker, open the link for the picked role, send on connect.
+            int picked = 0;
+            Main_Dev._showGUI = true;
+            Main_Dev._onSelectPlayer = delegate(int id) { picked = id; Main_Dev.StartNetWork("127.0.0.1", server.GamePort); };
+            Main_Dev._onConnectSuccess = delegate() { Main_Dev.Send(new byte[] { 4, 0, 0, 0, 0, 1, 0, 0, 0, 9 }); };
+            GameObject start = new GameObject("Main_Dev");
+            start.SetActive(false);
+            Main_Dev dev = start.AddComponent<Main_Dev>();
+            dev._runType = emRunType.rt_multiplayer_dev;
+            dev._guiSkin = new GUISkin();
+            start.SetActive(true);
+            PlayerLoop.RunFrames(1);
+
+            GUI.PressButton("英豪");
+            for (int i = 0; i < 500 && server.GameReceived.Count == 0; i++)
+            {
+                PlayerLoop.Frame();
+                Thread.Sleep(2);
+            }
+
+            Assert.Equal(2, picked);
+            Assert.Equal(9, server.GameReceived[0][9]);
+        }
+        finally
+        {
+            Main_Dev._onSelectPlayer = null;
+            Main_Dev._onConnectSuccess = null;
+            Main_Dev.StopNetWork();
+            server.Stop();
+        }
     }
 
     [Fact]

@@ -152,9 +152,9 @@ public class NetClient
             }
 
 
+            mConnecting = true;
             mSocket.BeginConnect(sips[0], mHostport,
                 new AsyncCallback(onConnected), mSocket);
-            mConnecting = true;
             return true;
         }
         catch(Exception e)

@@ -1,9 +1,11 @@
 // The host of the program's start: does Unity's part and no more. As the game's packager it places the
 // GameMain.dll where Main finds it (encrypted as GameMain.dll.bytes for Main, plain for the developer twin
-// Main_Dev); as the engine it creates the scene objects Main needs, runs the player loop and exits.
+// Main_Dev) and the game's settings, pointing the game and BS links at the game server stand-in it starts on
+// this machine; as the engine it creates the scene objects Main needs, runs the player loop and exits.
 //   dotnet run --project examples/Start [frames] [--dev]
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 static class Program
@@ -25,6 +27,15 @@ static class Program
         ResourcesVersion.EncryptDll(dll, "1.98.99");
         File.WriteAllBytes(Path.Combine(assets, "GameMain.dll.bytes"), dll);
 
+        GameServer.Server server = new GameServer.Server();
+        server.Start(0, 0);
+        string resources = Path.Combine(root, "Resources");
+        Directory.CreateDirectory(resources);
+        string settings = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "c_savefile.json")).TrimEnd().TrimEnd('}');
+        File.WriteAllText(Path.Combine(resources, "c_savefile.json"), settings + string.Format(
+            ",\n    \"GameMain.host\": \"127.0.0.1\",\n    \"GameMain.port\": {0},\n    \"GameMain.bsPort\": {1}\n}}", server.GamePort, server.BsPort));
+        Resources.Roots.Insert(0, resources);
+
         // The scene: the start object and its log overlay, set up as the scene file holds them.
         GameObject myDebug = new GameObject("MyDebug");
         myDebug.AddComponent<MyDebug>();
@@ -45,6 +56,7 @@ static class Program
         for (int i = 0; i < frames; i++)
         {
             PlayerLoop.Frame();
+            Thread.Sleep(2);
             if (dev && i == frames / 2)
             {
                 // The player picks a role on the developer twin's picker.
@@ -52,7 +64,12 @@ static class Program
             }
         }
         Console.WriteLine("ran {0} frames ({1:0.00} s of game time)", Time.frameCount, Time.time);
+        foreach (byte[] body in server.GameReceived)
+            Console.WriteLine("game server got on the game link: " + BitConverter.ToString(body));
+        foreach (byte[] body in server.BsReceived)
+            Console.WriteLine("game server got on the BS link: " + BitConverter.ToString(body));
         PlayerLoop.Quit();
+        server.Stop();
         return 0;
     }
 }
