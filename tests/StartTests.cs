@@ -73,6 +73,7 @@ public class StartTests
             Main_Dev._onSelectPlayer = null;
             Main_Dev._onConnectSuccess = null;
             Main_Dev.StopNetWork();
+            GlobalVariable_Unity._runType = emRunType.rt_game;
             server.Stop();
         }
     }

@@ -86,7 +86,7 @@ public class Event_SetCompressTips : CutsceneEvent
         c_storyLineCompressText tmpText = c_storyLineCompressText.GetThis(idText);
         if (tmpText != null)
         {
-            spwanName = tmpText.PrefabName;
+            objectName = tmpText.PrefabName;
             weaponName = tmpText.WeaponName;
             localScale = Vector3.one * tmpText.modelScale;
             localPosition = tmpText.modelOffsetXY;
@@ -140,7 +140,7 @@ public class Event_SetCompressTips : CutsceneEvent
             }
             else
             {
-                tmpPrefab = StoryLinePrefab.instance.SpawnPrefab(spwanName,objectName);
+                tmpPrefab = prefab = StoryLinePrefab.instance.SpawnPrefab(spwanName,objectName);
                 if(tmpPrefab !=null)
                 {
                     tmpPrefab.gameObject.SetActive(true);
