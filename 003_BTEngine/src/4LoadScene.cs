@@ -92,7 +92,7 @@ public class LoadScene
         mScenePrefabFinished = true;
         if (mSceneLevelFinished && mScenePrefabFinished && onLoadMapFinish != null)
         {
-            onLoadMapFinish(mapName);
+            onLoadMapFinish(sceneName);
         }
     }
 

@@ -9,7 +9,7 @@ public class AutoUpdate : MonoBehaviour
     public delegate void HandleFinishDownload(WWW www);
     public static readonly string VERSION_FILE = "MD5.txt";
     public static readonly string LOCAL_RES_URL = "file://" + Application.dataPath + @"/StreamingAssets/";       //用于DownLoad，跟后面拼接起来的相对路径带有file关键字
-    public static readonly string SERVER_RES_URL = "http://192.168.0.224/AutoUpdate/StreamingAssets/";
+    public static readonly string SERVER_RES_URL = c_savefile.instance.GetString("AutoUpdate.SERVER_RES_URL");
     public static readonly string LOCAL_RES_PATH = Application.dataPath + @"/StreamingAssets/";    //用于FileStream 不带file关键字
 
     //用于批量更新本地资源

@@ -476,7 +476,7 @@ public class ResourcesVersion
 				serverVersionParam.upResUrl = resInfo [4];
 				if (resInfo.Length > 5) {
 					serverVersionParam.versionTxtRemoteUrl = resInfo [5];
-					localVersionParam.versionTxtRemoteUrl = localVersionParam.versionTxtRemoteUrl.Trim ();
+					serverVersionParam.versionTxtRemoteUrl = serverVersionParam.versionTxtRemoteUrl.Trim ();
 				}
 
 				// 2016/7/11 添加审核版本地址
@@ -532,7 +532,8 @@ public class ResourcesVersion
 	/// </summary>
 	public void RefreshServerVersion()
 	{
-
+		WWWResourceManager.AddLoadTask ("version", getChanneledVersionTxt( localVersionParam.versionTxtRemoteUrl ), OnRefreshSvrVersionFinished,true);
+		WWWResourceManager.DoLoadTask ();
 	}
 
 	/// <summary>
@@ -557,7 +558,7 @@ public class ResourcesVersion
 				serverVersionParam.upResUrl = resInfo [4];
 				if (resInfo.Length > 5) {
 					serverVersionParam.versionTxtRemoteUrl = resInfo [5];
-					localVersionParam.versionTxtRemoteUrl = localVersionParam.versionTxtRemoteUrl.Trim ();
+					serverVersionParam.versionTxtRemoteUrl = serverVersionParam.versionTxtRemoteUrl.Trim ();
 				}
 				
 				// 2016/7/11 添加审核版本地址

@@ -31,6 +31,7 @@ namespace Json
 
 		private void Parse (ref string jsonString)
 		{
+			jsonString = jsonString.Trim ();
 			int len = jsonString.Length;
 			if (string.IsNullOrEmpty (jsonString) || jsonString.Substring (0, 1) != "{" || jsonString.Substring (jsonString.Length - 1, 1) != "}") {
 				throw new ArgumentException ("传入文本不符合Json格式!" + jsonString);
@@ -46,6 +47,10 @@ namespace Json
 			bool isQuote = false; // 双引号标识 JSON实际只支持双引号标识，全文只需记录一个引号标识即可
 			for (int i = 1; i <= len - 2; i++) {
 				chr = jsonString [i];
+				if (isQuote && chr == '\\') {
+					builder.Append (chr).Append (jsonString [++i]);
+					continue;
+				}
 				//双引号中的空格进行特殊化处理
 				if (chr == ' ' && !isQuote) {
 					continue;
@@ -68,14 +73,14 @@ namespace Json
 
 				}
 				if (chr == '[' || chr == '{') {
-					if (quoteStack.Count == 0) {
+					if (quoteStack.Count == 0 && !isQuote) {
 						toSkipStack.Push (chr == '[' ? ']' : '}');
 						builder.Append (chr);
 						continue;
 					}
 				}
 				if (chr == ']' || chr == '}') {
-					if (quoteStack.Count == 0 && toSkipStack.Count > 0 && toSkipStack.Peek () == chr) {
+					if (quoteStack.Count == 0 && !isQuote && toSkipStack.Count > 0 && toSkipStack.Peek () == chr) {
 						toSkipStack.Pop ();
 						builder.Append (chr);
 						continue;
@@ -86,7 +91,7 @@ namespace Json
 					this [builder.ToString ()] = property;
 					isPropertyValue = true;
 					builder.Length = 0;
-				} else if (chr == ',' && quoteStack.Count == 0 && toSkipStack.Count == 0) {
+				} else if (chr == ',' && quoteStack.Count == 0 && !isQuote && toSkipStack.Count == 0) {
 					if (property != null) {
 						string tmp = builder.ToString ();
 						property.Parse (ref tmp);
