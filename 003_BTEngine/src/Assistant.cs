@@ -240,6 +240,7 @@ public class Assistant
                 data._crazyHpPercent = tab.GetInteger(i, "CrazyHpPercent");
 
                 data._targetChangeData = new TargetChangeData();
+                data._targetChangeData._changeType = (eTargetChangeType)tab.GetInteger(i, "TargetChangeType");
                 data._targetChangeData._time = tab.Getfloat(i, "TargetChangeTime");
 
                 data._targetSelectData = new TargetSelectData();
