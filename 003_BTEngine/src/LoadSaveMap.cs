@@ -238,7 +238,7 @@ public class LoadSaveMap : MonoBehaviour
                                         break;
                                     case eObstructionOutTriggerType.LastStartTime:
                                         string outStartTime = everyItemX.GetAttribute("outStartTime");
-                                        oWave.mOutOutTime = float.Parse(outStartTime);
+                                        oWave.mOutStartTime = float.Parse(outStartTime);
                                         break;
                                     case eObstructionOutTriggerType.LastOutTime:
                                         string outOutTime = everyItemX.GetAttribute("outOutTime");

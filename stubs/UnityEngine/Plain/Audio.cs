@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine audio (AudioSource, AudioClip, AudioListener): plain, plays nothing; Play sets isPlaying, Stop clears it.
+// Stand-in for UnityEngine audio (AudioSource, AudioClip, AudioListener): plain, plays nothing; Play sets isPlaying, Stop clears it; PlayClipAtPoint leaves a "One shot audio" source for the clip's length.
 namespace UnityEngine
 {
     public enum AudioRolloffMode
@@ -35,10 +35,18 @@ namespace UnityEngine
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
         {
+            PlayClipAtPoint(clip, position, 1f);
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
+            GameObject go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            Destroy(go, clip.length);
         }
     }
 
