@@ -405,7 +405,8 @@ public class LoadModelToPool
     }
     static void DeleteCheck(string spawnName)
     {
-        CheckListToUnLoad.Remove(spawnName);
+        foreach (var item in CheckListToUnLoad.Values)
+            item.Remove(spawnName);
     }
     public static void ClearCheckList()
     {

@@ -118,19 +118,19 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        Material m_Instance;
+        [System.NonSerialized] Material m_Instance;
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public Material sharedMaterial { get; set; }
 
-        // Like Unity, reading material gives this renderer its own copy of the shared material.
+        // Like Unity, reading material gives this renderer its own copy of the shared (or a default) material.
         public Material material
         {
             get
             {
                 if (m_Instance == null || m_Instance != sharedMaterial)
-                    m_Instance = sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : null;
+                    m_Instance = sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
                 return m_Instance;
             }
             set { m_Instance = sharedMaterial = value; }
