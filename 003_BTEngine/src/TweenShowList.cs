@@ -141,7 +141,7 @@ public class TweenShowList : UITweener
         }
         else
         {
-            value = (int)Mathf.Lerp(0, mUITweeners.Length, factor);
+            value = (int)Mathf.Lerp(0, mUITweeners.Length, isPlayForward ? factor : 1f - factor);
         }
     }
 }

@@ -253,7 +253,7 @@ public class UIBaseDragDropItem : MonoBehaviour
 			}
 			else
 			{
-				bool uiTarget = gameObject.GetComponent<UIMyDragDropItem>().isUIObj;
+				bool uiTarget = isUIObj;
 				if (uiTarget)
 				{
 					mTrans.parent = mParent;
