@@ -354,6 +354,12 @@ public class WorldTests
         Near(new Vector3(20, 0, 0), hero.navPosition);
         PlayerLoop.RunFrames(2);
         Assert.False(hero.entityPathMove.runFlag);
+        // A nav move walks the agent there over frames; the character follows.
+        hero.MoveTo_Nav(new Vector3(20, 0, 4), 4f);
+        PlayerLoop.RunSeconds(0.5f);
+        Assert.InRange(hero.characterTrans.position.z, 0.5f, 3.5f);
+        PlayerLoop.RunSeconds(1f);
+        Near(new Vector3(20, 0, 4), hero.characterTrans.position);
         // Animation states; back in idle the state returns to 0.
         hero.PlayAnimation("attack", 3);
         Assert.Equal(3, hero.animator.GetInteger("state"));

@@ -69,6 +69,7 @@ namespace UnityEngine
             }
             RunStarts();
             RunMessage("Update");
+            NavMeshAgent.Walk(Time.deltaTime);
             AsyncOperation.Tick();
             RunCoroutines(WaitFrame);
             RunInvokes();

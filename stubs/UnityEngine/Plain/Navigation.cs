@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine navigation (NavMeshAgent, NavMesh, NavMeshHit): plain, every point counts as on the mesh; an agent keeps its destination and moves only through Move.
+// Stand-in for UnityEngine navigation (NavMeshAgent, NavMesh, NavMeshHit): every point counts as on the mesh; an agent with a path walks straight to its destination.
 namespace UnityEngine
 {
     public enum NavMeshPathStatus
@@ -73,6 +73,14 @@ namespace UnityEngine
         public void Move(Vector3 offset)
         {
             transform.position += offset;
+        }
+
+        // Called by the player loop each frame: agents with a path walk toward their destination at their speed.
+        internal static void Walk(float deltaTime)
+        {
+            foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>())
+                if (agent.hasPath && !agent.isStopped && agent.isActiveAndEnabled)
+                    agent.transform.position = Vector3.MoveTowards(agent.transform.position, agent.destination, agent.speed * deltaTime);
         }
     }
 }
