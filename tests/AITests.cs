@@ -197,6 +197,7 @@ public class AITests
         public Dictionary<int, Vector3> pos = new Dictionary<int, Vector3>();
         public List<string> log = new List<string>();
         public int masterTarget = -1;
+        public List<int> serials = new List<int>();
 
         int Nearest(int self, float radius)
         {
@@ -214,12 +215,12 @@ public class AITests
             AIObj o = AIObj.New(uid, param, processes);
             o._d_process_reset = () => false;
             o._d_skill_running = () => false;
-            o._d_do_dodge = s => true;
+            o._d_do_dodge = s => { serials.Add(s); return true; };
             o._d_target_exist = r => true;
             o._d_skill_energy_cost = i => true;
             o._d_skill_cooldown = i => true;
             o._d_skill_enable = i => true;
-            o._d_doskill = (i, a, s, n) => { log.Add(uid + " skill " + i); return true; };
+            o._d_doskill = (i, a, s, n) => { log.Add(uid + " skill " + i); serials.Add(n); return true; };
             o._d_get_pet_move_target = () => pos[100] + Vector3.right;
             o._d_get_master_position = () => pos[100];
             o._d_get_position = () => pos[uid];
@@ -331,6 +332,8 @@ public class AITests
         Assert.Contains("100 move 2.1,0", w.log);
         Assert.Contains("100 skill 1", w.log);
         Assert.Contains("100 dodge " + (int)emDodgeDir.dd_left, w.log);
+        int serial = w.serials[0];
+        Assert.Equal(new[] { serial, serial - 1 }, w.serials);
         // The pet walks to its master, and joins in once the master has a target.
         Assert.Contains("200 move 3.1,0", w.log);
         w.masterTarget = 5;
@@ -342,6 +345,16 @@ public class AITests
         husong.OnReduceLife(5, 1);
         Assert.Equal(new[] { "HuSong", "Wait" }, Run(husong, 0.1f));
         Assert.Equal(5, husong.targetId);
+        // The game logic keeps each skill's serial state for its live time (Common_SerialState).
+        Common_SerialState.Set(serial, 0.5f);
+        Assert.Equal(Common_SerialState.emSerialStateResult.ssr_live, Common_SerialState.Get(serial));
+        PlayerLoop.RunSeconds(0.6f);
+        Assert.Equal(Common_SerialState.emSerialStateResult.ssr_over_time, Common_SerialState.Get(serial));
+        Assert.Equal(Common_SerialState.emSerialStateResult.ssr_not_exist, Common_SerialState.Get(serial));
+        Common_SerialState.Set(serial, 0);
+        Assert.Equal(Common_SerialState.emSerialStateResult.ssr_finished, Common_SerialState.Get(serial));
+        Common_SerialState.Remove(serial);
+        Assert.Equal(Common_SerialState.emSerialStateResult.ssr_not_exist, Common_SerialState.Get(serial));
     }
 
     [Fact]

@@ -503,6 +503,25 @@ public class UITests
         tag.mGameObject[1].SendMessage("OnClick");
         Assert.Equal(new[] { "-998 tab1" }, log);
         Assert.Equal("[f4f6f5]Skills[-]", tag.mGameObject[1].GetComponentInChildren<UILabel>().text);
+
+        // A click plays UIPlayVoice's sound and HideMe hides the button; UIPlayEffect hands its effect and a place on.
+        UIEventTrigger voiceBtn = Make<UIEventTrigger>("voice");
+        UIPlayVoice voice = On<UIPlayVoice>(voiceBtn);
+        voice.audioID = "v01";
+        voice.groudIndex = 2;
+        voiceBtn.onClick.Add(new EventDelegate(voice, "Play"));
+        voiceBtn.onClick.Add(new EventDelegate(On<HideMe>(voiceBtn), "Hide"));
+        UIPlayEffect fx = On<UIPlayEffect>(voiceBtn);
+        fx.effectID = "fx_click";
+        UIPlayVoice.onPlay = (g, id) => log.Add("voice " + g + " " + id);
+        UIPlayEffect.onPlayPosition = (e, t) => log.Add(e.effectID + " " + t.name);
+        log.Clear();
+        voiceBtn.gameObject.SendMessage("OnClick");
+        fx.PlayPosition(tabs.transform);
+        UIPlayVoice.onPlay = null;
+        UIPlayEffect.onPlayPosition = null;
+        Assert.Equal(new[] { "voice 2 v01", "fx_click tabs" }, log);
+        Assert.False(voiceBtn.gameObject.activeSelf);
         EventDispatcher.ClearAll();
     }
 
@@ -577,6 +596,20 @@ public class UITests
         PlayerLoop.RunFrames(25);
         Assert.Equal(0f, overHead.GetComponent<UISprite>().alpha);
         Near(new Vector3(100, 0, 0), atTrans.transform.position);
+        UILookAtPosition atPos = Make<UILookAtPosition>("atPos");
+        atPos.DoLookAt(new Vector3(-3, 4, 5));
+        atPos.transform.position = Vector3.zero;
+        PlayerLoop.Frame();
+        Near(new Vector3(-3, 4, 0), atPos.transform.position);
+
+        // UIWidgets sizes all its widgets at once.
+        UIWidgets sizes = Make<UIWidgets>("sizes");
+        sizes.uiWidgets = new[] { Make<UIWidget>("w0"), Make<UIWidget>("w1") };
+        sizes.SetWidths(80);
+        sizes.SetHeights(40);
+        Assert.True(sizes.uiWidgets[0].width == 80 && sizes.uiWidgets[1].height == 40);
+        sizes.SetWidthAndHeights(60, 30);
+        Assert.True(sizes.uiWidgets[1].width == 60 && sizes.uiWidgets[0].height == 30);
 
         // UIFollow moves its trigger so the goal under it sits on the point; UITransformSync copies place and activity.
         UIFollow follow = Make<UIFollow>("follow");
@@ -826,5 +859,45 @@ public class UITests
         txt.GetComponent<Gradient>().ModifyVertices(verts);
         Assert.Equal((Color32)Color.red, verts[0].color);
         Assert.Equal((Color32)Color.blue, verts[1].color);
+
+        // LocalGameUI shows the root of the run type; LoginBackEffect slides with the tilt within its bounds.
+        GlobalVariable_Unity._runType = emRunType.rt_gamelocal;
+        LocalGameUI modes = Make<LocalGameUI>("modes");
+        modes.localGame = Node("local").gameObject;
+        modes.netGame = Node("net").gameObject;
+        LoginBackEffect back = Make<LoginBackEffect>("back");
+        back.minX = -1;
+        back.maxX = 0.05f;
+        Input.acceleration = new Vector3(1, 0, 0);
+        PlayerLoop.Frame();
+        GlobalVariable_Unity._runType = emRunType.rt_game;
+        Assert.True(modes.localGame.activeSelf && !modes.netGame.activeSelf);
+        Assert.Equal(0.03f, back.transform.localPosition.x, 4);
+        PlayerLoop.Frame();
+        Assert.Equal(0.05f, back.transform.localPosition.x, 4);
+        Input.acceleration = new Vector3(-100, 0, 0);
+        PlayerLoop.Frame();
+        Input.acceleration = Vector3.zero;
+        Assert.Equal(-1f, back.transform.localPosition.x);
+
+        // PromptScope draws its ring beside itself at start; a pulsing rectangle tints the line and hides it after its delay.
+        PromptScope scope = Make<PromptScope>("scope", Node("ground"));
+        scope.mLineMaterial = Make<MeshRenderer>("line").material;
+        PlayerLoop.Frame();
+        scope.DrawRect(Vector3.zero, Vector3.one, 0.1f, Color.red, true);
+        PlayerLoop.Frame();
+        Assert.Equal(3, scope.transform.parent.childCount);
+        Assert.Equal(Mathf.Sin(0.2f) * 0.5f + 0.6f, scope.mLineMaterial.GetColor("_TintColor").a, 4);
+        PlayerLoop.RunSeconds(0.1f);
+        Assert.False(scope.gameObject.activeSelf);
+
+        // LogGameState runs the game's OnGUI hook, where MXGUI's tinted button reports its press and puts the colour back.
+        int quits = 0;
+        Make<LogGameState>("state").onGUI = () => { if (MXGUI.Button("Quit", Color.red)) quits++; };
+        GUI.PressButton("Quit");
+        GUI.color = Color.green;
+        PlayerLoop.RunFrames(2);
+        Assert.Equal(1, quits);
+        Assert.Equal(Color.white, GUI.color);
     }
 }

@@ -173,6 +173,8 @@ public class WorldTests
         Assert.False(fx.gameObject.activeSelf);
         PlayerLoop.RunSeconds(34);
         Assert.True(pool.prefabs.ContainsKey("fx_hit"));
+        EffectManager.NewEffect("fx_hit", Vector3.zero, 0);
+        Assert.False(PoolRootPrefabManger.ClearSpwanPrefab("EffectPool", "fx_hit"));
         LoadModelToPool.ReleasePrefab("EffectPool", "fx_hit", true);
         PlayerLoop.RunSeconds(34);
         Assert.False(pool.prefabs.ContainsKey("fx_hit"));
