@@ -39,8 +39,7 @@ public class AITests
     static void StartScene()
     {
         Host.Reset();
-        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        LocalResMgr.m_strResUrl = null;
+        Host.ResetResMgr();
         AIActor.allActors.Clear();
         AIObj.Shutdown();
         new GameObject("Main").AddComponent<Main>();

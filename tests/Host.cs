@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 static class Host
@@ -24,6 +25,13 @@ static class Host
         Directory.CreateDirectory(Assets);
         Directory.CreateDirectory(Application.persistentDataPath);
         Resources.Roots = new List<string> { Path.Combine(Repo, "003_BTEngine", "Resources") };
+    }
+
+    // LocalResMgr keeps its bundle cache and resource URL in statics: a scene that loads bundles starts it afresh.
+    public static void ResetResMgr()
+    {
+        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        LocalResMgr.m_strResUrl = null;
     }
 
     // Builds the bundle <assetPath> (e.g. "Settings/startcfg.Unity3D") from a folder of plain files under 003_BTEngine/Data.

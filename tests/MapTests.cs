@@ -28,8 +28,7 @@ public class MapTests
     void Load(string xmlName)
     {
         Host.Reset();
-        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        LocalResMgr.m_strResUrl = null;
+        Host.ResetResMgr();
         Host.PlaceBundle("map/table", "Settings/cs_shuaguaiqi.Unity3D");
         Host.PlaceBundle("map/xml", "Map/101.Unity3D");
         new GameObject("Obstructions").tag = "Obstructions";

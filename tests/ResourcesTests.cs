@@ -22,8 +22,7 @@ public class ResourcesTests
     static void Fresh()
     {
         Host.Reset();
-        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        LocalResMgr.m_strResUrl = null;
+        Host.ResetResMgr();
         typeof(ResourcesVersion).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ResourcesVersion.mLocalResDic.Clear();
         WWWResourceManager.DestoryAllResourceLoader();

@@ -60,8 +60,7 @@ public class StoryTests
     void Setup()
     {
         Host.Reset();
-        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        LocalResMgr.m_strResUrl = null;
+        Host.ResetResMgr();
         StoryLinePrefab._instance = null;
         StoryLinePrefab.OnClickStoryLineEvent = null;
         foreach (string b in new[] { "startcfg Settings/startcfg", "tables Tables/storyline", "ui UI/StoryLinePrefab", "unit Unit/Unit_Entity/hero", "story_001 StoryLine/story_001" })

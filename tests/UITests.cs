@@ -35,7 +35,7 @@ public class UITests
     // Main pumps LocalResMgr and TimeManager; LocalResMgr keeps its cache between tests, so it starts afresh.
     public static void StartMain()
     {
-        typeof(LocalResMgr).GetField("m_self", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Host.ResetResMgr();
         Make<Main>("Main");
     }
 

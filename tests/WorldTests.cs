@@ -39,7 +39,7 @@ public class WorldTests
         Host.Reset();
         Log.Clear();
         Application.RegisterLogCallback((c, st, t) => { if (t != LogType.Log) Log.Add(c + st); });
-        typeof(LocalResMgr).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Host.ResetResMgr();
         GameObject main = new GameObject("Main");
         main.SetActive(false);
         Main.instance = main.AddComponent<Main>();
