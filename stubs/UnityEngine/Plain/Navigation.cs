@@ -52,6 +52,8 @@ namespace UnityEngine
             destination = target;
             hasPath = true;
             isStopped = false;
+            if (!s_Walking.Contains(this))
+                s_Walking.Add(this);
             return true;
         }
 
@@ -75,12 +77,20 @@ namespace UnityEngine
             transform.position += offset;
         }
 
+        // The agents given a destination; one leaves the list once it is destroyed or its path is reset.
+        static readonly System.Collections.Generic.List<NavMeshAgent> s_Walking = new System.Collections.Generic.List<NavMeshAgent>();
+
         // Called by the player loop each frame: agents with a path walk toward their destination at their speed.
         internal static void Walk(float deltaTime)
         {
-            foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>())
-                if (agent.hasPath && !agent.isStopped && agent.isActiveAndEnabled)
+            for (int i = s_Walking.Count - 1; i >= 0; i--)
+            {
+                NavMeshAgent agent = s_Walking[i];
+                if (agent == null || !agent.hasPath)
+                    s_Walking.RemoveAt(i);
+                else if (!agent.isStopped && agent.isActiveAndEnabled)
                     agent.transform.position = Vector3.MoveTowards(agent.transform.position, agent.destination, agent.speed * deltaTime);
+            }
         }
     }
 }
