@@ -51,6 +51,10 @@ public class GuideTests
         steps[0].guideTargetPath = "UI Root/btnBag";
         steps[0].guideCondition.Add(enTriggerBy.etb_button_clicked);
         steps[0].guideParams.Add("btnBag");
+        // The first step needs all its conditions: the click and the bag's UI opening.
+        steps[0].conditionType = enGuideConditionType.matchAll;
+        steps[0].guideCondition.Add(enTriggerBy.etb_ui_opened);
+        steps[0].guideParams.Add("BagPanel");
         steps[1].guideCondition.Add(enTriggerBy.etb_after_seconds);
         steps[1].guideParams.Add("2");
         steps[2].guideCondition.Add(enTriggerBy.etb_mouse_clicked);
@@ -80,6 +84,9 @@ public class GuideTests
         Assert.True(steps[0].gameObject.activeSelf);
 
         trig.OnClick();
+        PlayerLoop.RunFrames(2);
+        Assert.True(steps[0].gameObject.activeSelf);
+        player.ProcessGameEvent(enTriggerBy.etb_ui_opened, "BagPanel");
         PlayerLoop.RunFrames(2);
         Assert.False(steps[0].gameObject.activeSelf);
         Assert.True(steps[1].gameObject.activeSelf);

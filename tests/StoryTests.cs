@@ -222,21 +222,26 @@ public class StoryTests
         PlayerLoop.RunSeconds(0.6f);
         Assert.Null(cam.GetComponent<DepthOfFieldScatter>());
 
-        Vector3 start = new Vector3(0, 1, -5);
-        cam.transform.localPosition = start;
-        Event_CameraShake shake = Event<Event_CameraShake>("Camera", new { curCamera = cam, mShowTime = 0.3f });
+        // The shaken camera sits on another object than the event's; the event's own object stays put.
+        Camera shaken = new GameObject("ShakenCamera").AddComponent<Camera>();
+        Vector3 start = new Vector3(0, 2, -8);
+        shaken.transform.localPosition = start;
+        Vector3 own = cam.transform.localPosition;
+        Event_CameraShake shake = Event<Event_CameraShake>("Camera", new { curCamera = shaken, mShowTime = 0.3f });
         shake.Play();
         PlayerLoop.RunFrames(3);
-        Assert.NotEqual(start, cam.transform.localPosition);
+        Assert.NotEqual(start, shaken.transform.localPosition);
         PlayerLoop.RunSeconds(0.3f);
-        Assert.Equal(start, cam.transform.localPosition);
-        Assert.Null(cam.GetComponent<ShakeCameraStoryLine>());
+        Assert.Equal(start, shaken.transform.localPosition);
+        Assert.Equal(own, cam.transform.localPosition);
+        Assert.Null(shaken.GetComponent<ShakeCameraStoryLine>());
         Event<Event_CameraShake>("Camera", new { isLoop = true, shakeType = Event_CameraShake.eShakeType.y, offsetFrom = -0.5f, offsetTo = 0.5f }).Play();
-        TweenPosition loop = cam.GetComponent<TweenPosition>();
-        Assert.Equal(new object[] { new Vector3(0, 0.5f, -5), new Vector3(0, 1.5f, -5), UITweener.Style.Loop }, new object[] { loop.from, loop.to, loop.style });
+        TweenPosition loop = shaken.GetComponent<TweenPosition>();
+        Assert.Equal(new object[] { new Vector3(0, 1.5f, -8), new Vector3(0, 2.5f, -8), UITweener.Style.Loop }, new object[] { loop.from, loop.to, loop.style });
         PlayerLoop.RunSeconds(0.4f);
-        Assert.Null(cam.GetComponent<TweenPosition>());
-        Assert.Equal(start, cam.transform.localPosition);
+        Assert.Null(shaken.GetComponent<TweenPosition>());
+        Assert.Equal(start, shaken.transform.localPosition);
+        Assert.Equal(own, cam.transform.localPosition);
 
         Event<Event_StartStoryLineIsShowGamePrefab>("Camera", new { isStartStoryShowPrefab = false }).Play();
         Assert.Equal(0, cam.cullingMask & LayerMask.GetMask("GameUnit_Collision", "GameUnit_NoCollision"));

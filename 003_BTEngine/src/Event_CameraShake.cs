@@ -35,6 +35,7 @@ public class Event_CameraShake : MonoBehaviour
 
     public float mShowTime = 2.0f;
     private Vector3 cameraLocalPosition = Vector3.zero;
+    private Transform shakenCamera = null;
     // Use this for initialization
     void Start()
     {
@@ -63,6 +64,7 @@ public class Event_CameraShake : MonoBehaviour
         {
 
             cameraLocalPosition = tmpCamera.transform.localPosition;
+            shakenCamera = tmpCamera.transform;
             if (!isLoop)
             {
                 // Each call adds a new component; the field keeps only the one from this call.
@@ -114,7 +116,7 @@ public class Event_CameraShake : MonoBehaviour
 
     public void ShakeCameraPlayEnd()
     {
-        this.transform.localPosition = cameraLocalPosition;
+        shakenCamera.localPosition = cameraLocalPosition;
         if (shake != null)
         {
             Destroy(shake);

@@ -115,6 +115,7 @@ public class GuideElement : MonoBehaviour
                     if (param.StartsWith(guideParams[i]) || string.IsNullOrEmpty(guideParams[i]))
                     {
                         guideCondition.RemoveAt(i);
+                        guideParams.RemoveAt(i);
                         i--;
                         continue;
                     }
