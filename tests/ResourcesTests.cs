@@ -154,6 +154,9 @@ public class ResourcesTests
         Assert.StartsWith("1.0.01\t", File.ReadAllText(Path.Combine(Application.persistentDataPath, "version.txt")));
         Assert.Equal("Res v1.0.01", scene.res.texResVersion.text);
         Assert.True(GlobalGameAtlas.mCom2Atlas != null && GlobalGameAtlas.mfontBattle != null);
+        Assert.True(GlobalGameAtlas.muifonthurt != null && GlobalGameAtlas.mmsyh16 != null && GlobalGameAtlas.muifont1 != null);
+        foreach (string t in new[] { "launchbg", "backmask" })
+            Assert.NotNull(GameObject.Find("UI Root/UILaunchBackground2D/" + t).GetComponent<UITexture>().mainTexture);
         GameObject dep = null;
         LocalResMgr.Instance.GetLocalResource(scene.res, "UI/dependices/0000.Unity3D", "0000", (p, n, o, c) => dep = (GameObject)o);
         Assert.NotNull(dep.transform.Find("updated"));
@@ -233,14 +236,14 @@ public class ResourcesTests
             file.AnalyzeStringstream(TableMgr.GetFileCfgstream(name));
             if (name == "c_gamePrompttext")
                 c_gamePrompttext.Load(file);
-            else
+            else if (name == "c_loadScenePrefabParam")
                 c_loadScenePrefabParam.Load(file);
         };
         TableMgr.OnFileReadFinish = () => events.Add("finish");
         new TableMgr();
 
         Assert.True(Pump(() => events.Contains("finish")));
-        Assert.Equal(new[] { "startcfg", "c_gamePrompttext", "c_loadScenePrefabParam", "finish" }, events);
+        Assert.Equal(new[] { "startcfg", "c_gamePrompttext", "c_loadScenePrefabParam", "c_effectParam", "c_fbx_build_param", "finish" }, events);
         Assert.Equal("The bag is full", c_gamePrompttext.GetThis(2).txt);
         Assert.Equal(0, c_gamePrompttext.GetThis(2).showTime);
         Assert.Equal(3, c_gamePrompttext.GetThis(1).showTime);

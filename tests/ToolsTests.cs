@@ -202,8 +202,9 @@ public class ToolsTests
     {
         Host.Reset();
         Application.dataPath = Path.Combine(Work, "proj", "Assets");
-        File.WriteAllLines(Path.Combine(Dir("proj", "Assets", "a___res_pool", "__forPackage", "ResourcesSet", "Settings"), "c_fbx_build.txt"),
-            new[] { "prefab\tfile\tbuild", "hero\thero_move\t1" });
+        // The shipped model table, placed where the editor project keeps it.
+        File.Copy(Path.Combine(Host.Repo, "003_BTEngine", "Data", "Settings", "c_fbx_build.txt"),
+            Path.Combine(Dir("proj", "Assets", "a___res_pool", "__forPackage", "ResourcesSet", "Settings"), "c_fbx_build.txt"), true);
         GameObject hero = new GameObject("hero_01");
         hero.transform.position = new Vector3(1f, 0f, 2f);
         GameObject model = new GameObject("model");
@@ -237,7 +238,7 @@ public class ToolsTests
         Assert.Equal(new[] { "W(0.0, 1.0, 0.0)", "end(0.0, 0.0, 0.0)", "type1", "build100", "Atk2", "playTrue" }, events);
         Assert.Equal(0f, _skill_editor_gui.spdParam_2);
         Assert.Equal(new[] { "Atk1|0.1:(0.0, 0.0, 1.0)|(1,0,2);(1,0,2);" },
-            File.ReadAllLines(Path.Combine(Work, "proj", "Config", "Move", "hero_move.txt")));
+            File.ReadAllLines(Path.Combine(Work, "proj", "Config", "Move", "hero.txt")));
         GUI.PressButton("生成位移文件");
         PlayerLoop.RunFrames(1);
     }
@@ -331,11 +332,15 @@ public class ToolsTests
         string sent = null;
         SfxEvent.OnLocalGameObjectEvent = (id, lv, side) => sent = id + "," + lv + "," + side;
         UIResLoad.isGlobalGameLocal = true;
+        GUI.TypeText("20001");
+        GUI.TypeText("3");
+        GUI.TypeText("2");
+        PlayerLoop.RunFrames(1);
         GUI.PressButton("执行");
         PlayerLoop.RunFrames(1);
         UIResLoad.isGlobalGameLocal = false;
         SfxEvent.OnLocalGameObjectEvent = null;
-        Assert.Equal("0,0,0", sent);
+        Assert.Equal("20001,3,2", sent);
 
         Assert.Null(EditorManager.GetInstance());
         Assert.Single(errors);

@@ -57,24 +57,33 @@ public class WorldTests
         LoadModelToPool.mResPathDic.Clear();
         ((System.Collections.IDictionary)typeof(LoadModelToPool).GetNestedType("DisplayInfo", BindingFlags.NonPublic)
             .GetField("sAllPrefabLoadingInfo").GetValue(null)).Clear();
+        // The effect and model tables, as TableMgr delivers them from the shipped start config.
         if (!s_Tables)
         {
             s_Tables = true;
-            c_effectParam.Load(Table("resName\tfolderName\nfx_hit\tfx_common"));
-            c_fbx_build_param.Load(Table("prefabName\tskinName\ttexTureName\tanimationName\nm_hero\t\tm_hero_d\tm_hero_ctrl\nw_sword\t\tw_sword_d\t"));
+            Host.PlaceBundle("Settings/startcfg", "Settings/startcfg.Unity3D");
+            Host.PlaceBundle("Settings/tables", "Settings/tables.Unity3D");
+            bool read = false;
+            TableMgr.OnFileReadFinish = () => read = true;
+            TableMgr.OnFileLoaded = name =>
+            {
+                TableFile file = new TableFile(name);
+                file.AnalyzeStringstream(TableMgr.GetFileCfgstream(name));
+                if (name == "c_effectParam")
+                    c_effectParam.Load(file);
+                else if (name == "c_fbx_build_param")
+                    c_fbx_build_param.Load(file);
+            };
+            new TableMgr();
+            Assert.True(PlayerLoop.RunUntil(() => read, 50));
+            TableMgr.OnFileReadFinish = null;
+            TableMgr.OnFileLoaded = null;
         }
     }
 
     static void NoErrors()
     {
         Assert.True(Log.Count == 0, string.Join("\n", Log));
-    }
-
-    static TableFile Table(string text)
-    {
-        TableFile t = new TableFile("t");
-        t.AnalyzeString(text);
-        return t;
     }
 
     static PrefabPool AddPrefab(string pool, GameObject prefab)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GUILayoutOption): draws nothing; buttons can be pressed by GUI.PressButton.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin, GUILayoutOption): draws nothing; buttons can be pressed by GUI.PressButton, text typed by GUI.TypeText.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -49,6 +49,7 @@ namespace UnityEngine
     public partial class GUI
     {
         static readonly List<string> s_Pressed = new List<string>();
+        static readonly Queue<string> s_Typed = new Queue<string>();
 
         // Stand-in: the texts of the buttons drawn in the last OnGUI pass.
         public static readonly List<string> DrawnButtons = new List<string>();
@@ -59,6 +60,17 @@ namespace UnityEngine
         public static void PressButton(string text)
         {
             s_Pressed.Add(text);
+        }
+
+        // Stand-in: the next TextField/TextArea drawn returns this text, once per call, in the order queued.
+        public static void TypeText(string text)
+        {
+            s_Typed.Enqueue(text);
+        }
+
+        static string DoText(string text)
+        {
+            return s_Typed.Count > 0 ? s_Typed.Dequeue() : text;
         }
 
         internal static bool DoButton(string text)
@@ -79,6 +91,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Pressed.Clear();
+            s_Typed.Clear();
             DrawnButtons.Clear();
             color = Color.white;
         }
@@ -98,11 +111,11 @@ namespace UnityEngine
 
         public static bool Toggle(Rect position, bool value, string text) { return DoButton(text) != value; }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return DoButton(text) != value; }
-        public static string TextField(Rect position, string text) { return text; }
-        public static string TextField(Rect position, string text, int maxLength) { return text; }
-        public static string TextField(Rect position, string text, GUIStyle style) { return text; }
-        public static string TextArea(Rect position, string text) { return text; }
-        public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
+        public static string TextField(Rect position, string text) { return DoText(text); }
+        public static string TextField(Rect position, string text, int maxLength) { return DoText(text); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return DoText(text); }
+        public static string TextArea(Rect position, string text) { return DoText(text); }
+        public static string TextArea(Rect position, string text, GUIStyle style) { return DoText(text); }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { return value; }
 
