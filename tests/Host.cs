@@ -42,6 +42,25 @@ static class Host
         AssetBundle.BuildFromFolder(Path.Combine(Repo, "003_BTEngine", "Data", dataFolder), zip);
     }
 
+    // Runs TableMgr on the start config in place, as the game logic does: each table it delivers is handed to load.
+    // True once the last one is read.
+    public static bool LoadTables(Action<string, TableFile> load)
+    {
+        bool read = false;
+        TableMgr.OnFileReadFinish = () => read = true;
+        TableMgr.OnFileLoaded = name =>
+        {
+            TableFile file = new TableFile(name);
+            file.AnalyzeStringstream(TableMgr.GetFileCfgstream(name));
+            load(name, file);
+        };
+        new TableMgr();
+        PlayerLoop.RunUntil(() => { LocalResMgr.Instance.Update(); return read; }, 50);
+        TableMgr.OnFileReadFinish = null;
+        TableMgr.OnFileLoaded = null;
+        return read;
+    }
+
     static string FindRepo()
     {
         string dir = AppContext.BaseDirectory;

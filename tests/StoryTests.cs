@@ -74,18 +74,7 @@ public class StoryTests
         StoryLinePrefab.StoryWeaponEvent = w => new WeaponNameParam { _weaponName = w, _partLeft = w + "_l" };
         if (!tablesLoaded)
         {
-            bool read = false;
-            TableMgr.OnFileReadFinish = () => read = true;
-            TableMgr.OnFileLoaded = name =>
-            {
-                TableFile file = new TableFile(name);
-                file.AnalyzeStringstream(TableMgr.GetFileCfgstream(name));
-                typeof(c_storyLineMusic).Assembly.GetType(name).GetMethod("Load").Invoke(null, new object[] { file });
-            };
-            new TableMgr();
-            Pump(() => read);
-            TableMgr.OnFileReadFinish = null;
-            TableMgr.OnFileLoaded = null;
+            Assert.True(Host.LoadTables((name, file) => typeof(c_storyLineMusic).Assembly.GetType(name).GetMethod("Load").Invoke(null, new object[] { file })));
             tablesLoaded = true;
         }
         GameObject model = null, uiObj = null;

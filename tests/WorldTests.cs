@@ -63,21 +63,13 @@ public class WorldTests
             s_Tables = true;
             Host.PlaceBundle("Settings/startcfg", "Settings/startcfg.Unity3D");
             Host.PlaceBundle("Settings/tables", "Settings/tables.Unity3D");
-            bool read = false;
-            TableMgr.OnFileReadFinish = () => read = true;
-            TableMgr.OnFileLoaded = name =>
+            Assert.True(Host.LoadTables((name, file) =>
             {
-                TableFile file = new TableFile(name);
-                file.AnalyzeStringstream(TableMgr.GetFileCfgstream(name));
                 if (name == "c_effectParam")
                     c_effectParam.Load(file);
                 else if (name == "c_fbx_build_param")
                     c_fbx_build_param.Load(file);
-            };
-            new TableMgr();
-            Assert.True(PlayerLoop.RunUntil(() => read, 50));
-            TableMgr.OnFileReadFinish = null;
-            TableMgr.OnFileLoaded = null;
+            }));
         }
     }
 
