@@ -10,6 +10,8 @@ namespace ServerNav
         public static void SerializeData(SMeshData data, string filename)
         {
             StreamWriter sw = new StreamWriter(filename);
+            try
+            {
 
             sw.Write("i:");
             string[] indices = new string[data.indices.Count];
@@ -57,7 +59,11 @@ namespace ServerNav
                 }
                 sw.Write(";");
             }
-            sw.Close();
+            }
+            finally
+            {
+                sw.Close();
+            }
         }
 
         public static SMeshData UnSerializeData(string filename)
