@@ -71,6 +71,10 @@ public class Action_GreyScreen : CutsceneAction
             }
         }
 		
+        if (tmpSprite == null)
+        {
+            return;
+        }
 		tmpSprite.spriteName = spriteName;
         if (!Application.isPlaying)
         {
