@@ -53,7 +53,7 @@ namespace ArabicTest
             // A bare "\n" becomes Environment.NewLine so both kinds of break split below; "a\nb"
             // gives FixLine("a"), a newline, then FixLine("b").
             if (str.Contains("\n"))
-                str = str.Replace("\n", Environment.NewLine);
+                str = str.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             if (str.Contains(Environment.NewLine))
             {
                 var lines = str.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
