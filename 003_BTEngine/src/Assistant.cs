@@ -292,7 +292,7 @@ public class Assistant
                     }
                     data._programMoveInfo._stillTime = tab.Getfloat(i, "MoveTime");
                 }
-                else
+                else if (data._strategyMT == eStrategyMoveType.SMT_Animation)
                 {
                     string animationMove = tab.GetString(i, "AnimationMoveInfo");
                     string[] move = animationMove.Split(";".ToCharArray());
@@ -345,7 +345,7 @@ public class Assistant
                     string[] ritem = triggerEvadeDir[j].Split('-');
                     if (ritem.Length == 2)
                     {
-                        data._atkDodgeDir[j] = float.Parse(ritem[1]);
+                        data._atkDodgeDir[j] = float.Parse(ritem[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 triggerEvadeDir = tab.GetString(i, "DefDodgeDir").Split(';');
@@ -354,7 +354,7 @@ public class Assistant
                     string[] ritem = triggerEvadeDir[j].Split('-');
                     if (ritem.Length == 2)
                     {
-                        data._defDodgeDir[j] = float.Parse(ritem[1]);
+                        data._defDodgeDir[j] = float.Parse(ritem[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 data._triggerPlayTime = tab.Getfloat(i, "TriggerPlayTime");
