@@ -73,6 +73,11 @@ public class AutoUpdate : MonoBehaviour
         NeedDownFiles.RemoveAt(0);
         StartCoroutine(DownLoad(SERVER_RES_URL + file, w =>
         {
+            if (!string.IsNullOrEmpty(w.error))
+            {
+                Debug.LogError("download failed: " + file + ", " + w.error);
+                return;
+            }
             ReplaceLocalRes(file, w.bytes);
             DownLoadRes();
         }));
@@ -87,6 +92,7 @@ public class AutoUpdate : MonoBehaviour
             return;
         }
 
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         FileStream fs = new FileStream(path, FileMode.Create);
         fs.Write(data, 0, data.Length);
         fs.Flush();
@@ -115,7 +121,7 @@ public class AutoUpdate : MonoBehaviour
             for (int i = 0; i < content.Count; i++)
             {
                 if (content[i] == null) continue;
-                if (content[i].IndexOf(match) != -1)  // find
+                if (content[i].Split('\t')[0] == match)  // find
                 {
                     content.RemoveAt(i);
                     content.Add(item.Path + "\t" + item.size + "(Byte)\t" + item.md5);
