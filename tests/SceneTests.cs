@@ -41,7 +41,7 @@ public class SceneTests
 
         CameraTargetFollow chase = new GameObject("chase").AddComponent<CameraTargetFollow>();
         chase.SetTarget(target, true);
-        Assert.Equal(target.position, chase.transform.position);
+        Assert.Equal(target.position + chase.offsetPos, chase.transform.position);
         target.position = new Vector3(5, 0, 1);
         PlayerLoop.RunSeconds(2f);
         Near(new Vector3(6, 1, 2), chase.transform.position);

@@ -38,7 +38,7 @@ public class CameraTargetFollow : MonoBehaviour
 
         if(target != null && setTo == true)
         {
-            _transformCache.position = _target.position;
+            _transformCache.position = _target.position + offsetPos;
         }
     }
 }
