@@ -130,7 +130,7 @@ public class CommunicateTrigger
                         if (group.mCurrentLoopCommunicateBirthTime + group.mCurrentStartTime < Time.time)
                         {
                             isTrigger = true;
-                            group.mCurrentLoopCommunicateBirthTime = (int)(group.mCurrentStartTime + Time.time);
+                            group.mCurrentLoopCommunicateBirthTime = Time.time;
                         }
                         break;
                     case eCommunicateActivateTrigger.lastEnemyNum:
