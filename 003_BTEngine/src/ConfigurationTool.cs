@@ -152,6 +152,11 @@ public static class ConfigurationTool
                     int t;
                     if (int.TryParse(s, out t))
                         types[i] = "int";
+                    else
+                    {
+                        types[i] = "string";
+                        break;
+                    }
                 }
                 else
                 {
@@ -159,6 +164,11 @@ public static class ConfigurationTool
                     if (float.TryParse(s, out t))
                     {
                         types[i] = "float";
+                        break;
+                    }
+                    else
+                    {
+                        types[i] = "string";
                         break;
                     }
                 }
