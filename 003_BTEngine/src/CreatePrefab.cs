@@ -74,7 +74,9 @@ public class CreatePrefab : MonoBehaviour {
 				if(!sceneAudio.Contains(source.playerMusicName))
 					sceneAudio.Add(source.playerMusicName);
 			}
-			NGUITools.SetLayer(tempgo, LayerMask.NameToLayer(pp.layer) );
+			int layerId = LayerMask.NameToLayer(pp.layer);
+			if(layerId >= 0)
+				NGUITools.SetLayer(tempgo, layerId );
 		}
 		// Entries whose path failed to load are dropped here too, not retried.
 		prefabParam.Clear();
