@@ -326,6 +326,7 @@ public class CreateScene
                             }
                         }
 
+                        bool allDeath = true;
                         foreach (var item in mAllBirthCommunicateGroupList)
                         {
                             int waveGroup = item.Key;
@@ -339,13 +340,13 @@ public class CreateScene
                                 bool isDeath = finishWaveGroupID.Contains(waveGroup);
                                 if (!isDeath && eCommunicateType != eCommunicateType.player)
                                 {
-                                    mLevelCondition[i].isFinish = false;
-                                    return;
+                                    allDeath = false;
+                                    break;
                                 }
                             }
 
                         }
-                        mLevelCondition[i].isFinish = true;
+                        mLevelCondition[i].isFinish = allDeath;
                         break;
                     case eGamePassWinParam.bossDeath:
                         if (mAllBirthCommunicateGroupList.ContainsKey(communicateWaveGroup))
@@ -888,6 +889,7 @@ public class CreateScene
     {
 
 
+        CurLevelConditionEvent -= OnFinishGame;
         CurLevelConditionEvent += OnFinishGame;
         //设置遍历关卡上每个出生都能订阅本组出生点
         foreach (var item in mAllBirthCommunicateWaveList.Values)
