@@ -9,6 +9,7 @@ public class EffectDelayDespawn : MonoBehaviour {
 
 	void OnEnable()
 	{
+		CancelInvoke("DoDespawn");
 		if(mDelay != 0)
 			Invoke("DoDespawn", mDelay);
 	}
