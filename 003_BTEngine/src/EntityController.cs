@@ -1378,7 +1378,7 @@ public class EntityController : MonoBehaviour {
 		_moveDirTemp.x = dir.x;
 		_moveDirTemp.z = dir.z;
 		_moveDirTemp.Normalize();
-		MoveTo_Nav(navTransformCache.position + _moveDirTemp, speed, _moveDirType);
+		MoveTo_Nav(navTransformCache.position + _moveDirTemp, speed, dirType);
 		_moveDir = true;
 		_moveDirType = dirType;
 	}
@@ -1460,8 +1460,8 @@ public class EntityController : MonoBehaviour {
 		if(_animator != null)
 		{
 			_entityTransformCache.localPosition = Vector3.zero;
-			_navTransformCache.localEulerAngles = Vector3.zero;
-			_navTransformCache.localScale = Vector3.one;
+			_entityTransformCache.localEulerAngles = Vector3.zero;
+			_entityTransformCache.localScale = Vector3.one;
 		}
 		
 		SetVisible(true);
