@@ -29,7 +29,7 @@ public class EntityPathMove
         }
 
         if (
-            Vector3.Distance(_entityController.navPosition, _currentFrom) >= _currentDis
+            Vector3.Distance(Vector3.Scale(_entityController.navPosition, new Vector3(1f, 0f, 1f)), _currentFrom) >= _currentDis
             )
         {
             if (_path.Count > 0)
