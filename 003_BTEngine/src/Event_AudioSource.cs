@@ -36,6 +36,9 @@ public class Event_AudioSource : CutsceneEvent
             if (mGameObject == null)
             {
                 mGameObject = StoryLinePrefab.instance.GetAudioSource().gameObject;
+            }
+            if (mAudioSource == null)
+            {
                 mAudioSource = mGameObject.GetComponent<AudioSource>();
                 if (mAudioSource == null)
                 {
