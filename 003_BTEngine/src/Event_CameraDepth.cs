@@ -41,7 +41,8 @@ public class Event_CameraDepth : MonoBehaviour
             tmpCamera = Camera.current;
         }
 
-        tmpCamera.depth = depth;
+        if (tmpCamera != null)
+            tmpCamera.depth = depth;
 
     }
 
