@@ -57,7 +57,7 @@ public class Event_MoveObject : MonoBehaviour
                 return;
             }
             // Only the first child is moved; other children are ignored.
-            Transform tmpChild = parentObject.GetChild(0);
+            Transform tmpChild = parentObject.childCount > 0 ? parentObject.GetChild(0) : null;
             if (tmpChild == null)
             {
                 Debug.LogError("parentObject 没有孩子物体");
@@ -88,6 +88,10 @@ public class Event_MoveObject : MonoBehaviour
                     if (_controller == null)
                     {
                         Debug.LogError(result + "not find EntityController");
+                        if (nav != null)
+                        {
+                            nav.enabled = true;
+                        }
                         return;
                     }
                     _controller._setPos = moveToTransform.position;
@@ -109,7 +113,7 @@ public class Event_MoveObject : MonoBehaviour
         }
         else
         {
-            EntityController _controller = result.GetComponent<EntityController>();
+            EntityController _controller = result != null ? result.GetComponent<EntityController>() : null;
             if (_controller == null)
             {
                 Debug.LogError(result + "not find EntityController");
