@@ -73,6 +73,11 @@ public class Event_PlayAnimator : CutsceneEvent
             result = tmpChild.gameObject;
 
         }
+        if (result == null)
+        {
+            Debug.LogError(mObjectName + " not find target object");
+            return;
+        }
         EntityController _controller = result.GetComponent<EntityController>();
         if (_controller == null)
         {
