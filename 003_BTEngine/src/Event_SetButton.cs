@@ -30,7 +30,13 @@ public class Event_SetButton : CutsceneEvent
         lb.text = c_init_info.GetValue("cstr_skipStory", "Skip");
         tmpButtonTips.localPosition = StoryLinePrefab.OffsetToPosition(mPosition);
         
+        StoryLinePrefab.OnClickStoryLineEvent -= OnButtonClick;
         StoryLinePrefab.OnClickStoryLineEvent += OnButtonClick;
+    }
+
+    private void OnDestroy()
+    {
+        StoryLinePrefab.OnClickStoryLineEvent -= OnButtonClick;
     }
 
     public void OnButtonClick(string surStr)
