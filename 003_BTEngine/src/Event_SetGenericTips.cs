@@ -63,6 +63,11 @@ public class Event_SetGenericTips : CutsceneEvent
         if (isShreeD)
         {
             icon3D.gameObject.SetActive(true);
+            if (prefab != null)
+            {
+                StoryLinePrefab.instance.DespawnPrefab(spwanName,prefab);
+                prefab.gameObject.SetActive(false);
+            }
             prefab = StoryLinePrefab.instance.SpawnPrefab(spwanName,mModelName);
             if (prefab != null)
             {
@@ -143,6 +148,7 @@ public class Event_SetGenericTips : CutsceneEvent
         {
             StoryLinePrefab.instance.DespawnPrefab(spwanName,prefab);
             prefab.gameObject.SetActive(false);
+            prefab = null;
         }
         if (audioSourceObject != null)
         {
