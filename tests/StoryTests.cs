@@ -261,7 +261,7 @@ public class StoryTests
         Assert.Equal(0f, box.transform.localEulerAngles.y, 3);
         Event<Event_SetObjectParent>("Objects", new { mTarget = box, mParentObject = holder }).SetParent();
         Assert.Same(holder.transform, box.transform.parent);
-        Assert.Equal(Vector3.zero, box.transform.position);
+        Assert.Equal(holder.transform.position, box.transform.position);
 
         Event_SetObjectActiveFlag flag = Event<Event_SetObjectActiveFlag>("Objects", new { mTarget = box });
         flag.SetState();

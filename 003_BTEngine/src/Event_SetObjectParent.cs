@@ -20,7 +20,7 @@ public class Event_SetObjectParent : CutsceneEvent
 		{
 			mTarget.transform.parent = mParentObject.transform;
 			//将相机归正
-			mTarget.transform.position = Vector3.zero;
+			mTarget.transform.localPosition = Vector3.zero;
 		}
 		else
 		{
