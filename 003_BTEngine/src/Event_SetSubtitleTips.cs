@@ -86,6 +86,7 @@ public class Event_SetSubtitleTips : CutsceneEvent
 		//设置背景图片
 		UISprite mSprite = tmpsubtitleTips.FindChild("btn_subtitleTips").GetComponent<UISprite>();
 		mSprite.GetComponent<BoxCollider>().enabled = isClickTrigger;
+		StoryLinePrefab.OnClickStoryLineEvent -= this.OnButtonClick;
 		if (isClickTrigger)
 		{
 			StoryLinePrefab.OnClickStoryLineEvent += this.OnButtonClick;
@@ -114,6 +115,7 @@ public class Event_SetSubtitleTips : CutsceneEvent
 	private void OnShowTimeEndClick()
 	{
 		CancelInvoke("OnShowTimeEndClick");
+		StoryLinePrefab.OnClickStoryLineEvent -= this.OnButtonClick;
 		if (tmpsubtitleTips != null)
 		{
 			tmpsubtitleTips.gameObject.SetActive(false);
