@@ -77,6 +77,7 @@ public class Event_SpawnObject : CutsceneEvent
 				break;
 		}
 		bool isPlayPrefab = false;
+		bool isPrefabSet = false;
 		if (isRole)
 		{
 			if (isPlayer)
@@ -111,6 +112,7 @@ public class Event_SpawnObject : CutsceneEvent
 				if (prefab != null)
 				{
 					LoadFinish(prefab);
+					isPrefabSet = true;
 				}
 			}
 		}
@@ -133,7 +135,10 @@ public class Event_SpawnObject : CutsceneEvent
 				}
 			}
 		}
-		SetPrefab(prefab);
+		if (!isPrefabSet)
+		{
+			SetPrefab(prefab);
+		}
 		if (isPlayPrefab)
 		{
 			//显示玩家武器
@@ -206,9 +211,12 @@ public class Event_SpawnObject : CutsceneEvent
 				trans.eulerAngles = spawnTransform.eulerAngles;
 				trans.localScale = spawnTransform.localScale;
 			}
-			trans.localPosition = spawnPosition;
-			trans.localEulerAngles = spawnEulerAngles;
-			trans.localScale = Vector3.one + spawnSize;
+			else
+			{
+				trans.localPosition = spawnPosition;
+				trans.localEulerAngles = spawnEulerAngles;
+				trans.localScale = Vector3.one + spawnSize;
+			}
 			if (spwanType == eSpwanPoolName.effectPool)
 			{
 				ParticleSystem[] ps = trans.GetComponentsInChildren<ParticleSystem>();
