@@ -222,8 +222,9 @@ static public class Extend
     {
         try {
             return string.Format(format, arg0, arg1);
-        }catch
+        }catch (Exception e)
         {
+            Debug.LogError(string.Format("字符串格式化 出问题 error:{0}", e.Message));
             return format;
         }
     }
@@ -519,7 +520,7 @@ static public class Extend
         {
             for (int i = ts.Length - 1; i >= 0; i--)
             {
-                if (ts[i].Equals(data))
+                if (EqualityComparer<T>.Default.Equals(ts[i], data))
                 {
                     return i;
                 }
@@ -537,7 +538,7 @@ static public class Extend
                 len = ts.Length;
             for (int i = len - 1; i >= 0; i--)
             {
-                if (ts[i].Equals(data))
+                if (EqualityComparer<T>.Default.Equals(ts[i], data))
                 {
                     return i;
                 }
