@@ -50,7 +50,7 @@ public class GamePassTrigger : MonoBehaviour {
                 {
                     if (isAddTime){
                         mCurTime++;
-                        if (mCurTime > mEndTime)
+                        if (mCurTime >= mEndTime)
                         {
                             mCurTime = mEndTime;
                             isTimeFlag = false;
@@ -59,7 +59,7 @@ public class GamePassTrigger : MonoBehaviour {
                     else
                     {
                         mCurTime--;
-                        if (mCurTime < mEndTime)
+                        if (mCurTime <= mEndTime)
                         {
                             mCurTime = mEndTime;
                             isTimeFlag = false;
@@ -107,7 +107,7 @@ public class GamePassTrigger : MonoBehaviour {
                             isPlayerMoveFlag = false;
                         }
                     }
-                    mPlayerDataTime--;
+                    mPlayerDataTime = 0f;
                 }
             }
 
@@ -126,6 +126,7 @@ public class GamePassTrigger : MonoBehaviour {
                                 {
                                     NPCMoveEvent(0);
                                     isNPCMoveFlag = false;
+                                    break;
                                 }
                             }
                         }
