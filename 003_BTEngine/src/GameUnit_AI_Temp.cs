@@ -208,9 +208,9 @@ public class GameUnit_AI_Temp : MonoBehaviour
         int index = 0;
         index = Random.Range(0, _skillTime.Count);
 
-        // _onStopSkill runs only when the previous index was 0, receiving that index before the
+        // _onStopSkill runs whenever a previous skill was picked, receiving that index before the
         // new pick replaces it.
-        if (_currentSkillIndex == 0 && _onStopSkill != null)
+        if (_currentSkillIndex >= 0 && _onStopSkill != null)
         {
             _onStopSkill(_currentSkillIndex);
         }
