@@ -64,6 +64,20 @@ public class GradientTransEffect : MonoBehaviour
             }
         }
 
+        if (IsInvoking("OnEffectFinished"))
+        {
+            CancelInvoke("OnEffectFinished");
+            for (int i = 0, max = _matBackupForRecover.Count; i < max; i++)
+            {
+                _targetRender[i].material = _matBackupForRecover[i];
+            }
+            _matBackupForRecover.Clear();
+            if (_transParticle != null)
+            {
+                EffectManager.DespawnEff(_transParticle);
+            }
+        }
+
         _effIn = effIn;
         _effOut = effOut;
         _effDur = effDur;
@@ -142,7 +156,18 @@ public class GradientTransEffect : MonoBehaviour
 
     public void ShutDown()
     {
-        for (int i = 0, max = _targetRender.Length; i < max; i++)
+        CancelInvoke();
+        for (int i = 0, max = _tweener.Length; i < max; i++)
+        {
+            if (_tweener[i] != null)
+            {
+                _tweener[i].Kill();
+                _tweener[i] = null;
+            }
+        }
+        _startFlag = false;
+
+        for (int i = 0, max = _matBackupForRecover.Count; i < max; i++)
         {
             _targetRender[i].material = _matBackupForRecover[i];
         }
