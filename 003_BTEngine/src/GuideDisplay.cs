@@ -29,6 +29,8 @@ public class GuideDisplay : MonoBehaviour
 	private Transform oldParent;
 	private float oldMouseDragThreld;
 	private float oldTouchDragThreld;
+	private float oldMouseDragThreldTips;
+	private float oldTouchDragThreldTips;
     private bool lockTarget = true;
     private bool prepared;
     private UIPanel targetTempPanel;
@@ -78,6 +80,8 @@ public class GuideDisplay : MonoBehaviour
         if (lockTarget)
         {
             uicamTips.eventReceiverMask = 0;
+            oldMouseDragThreldTips = uicamTips.mouseDragThreshold;
+            oldTouchDragThreldTips = uicamTips.touchDragThreshold;
             uicamTips.mouseDragThreshold = 999999;
             uicamTips.touchDragThreshold = 9999999;
             if (target != null)
@@ -227,7 +231,7 @@ public class GuideDisplay : MonoBehaviour
                     tbs.size.y);
                 UITweener[] buds = sprTargetRect.GetComponents<UITweener>();
             
-                sprTargetRectOfst = sprTargetRect.transform.parent.localToWorldMatrix.MultiplyPoint3x4(sprTargetRectOfst);
+                sprTargetRectOfst = sprTargetRect.transform.parent.localToWorldMatrix.MultiplyVector(sprTargetRectOfst);
                 foreach(var bu in buds)
                 {
                     bu.ResetToBeginning();
@@ -308,8 +312,8 @@ public class GuideDisplay : MonoBehaviour
         }
         if (lockTarget && uicamTips != null)
         {
-            uicamTips.mouseDragThreshold = oldMouseDragThreld;
-            uicamTips.touchDragThreshold = oldTouchDragThreld;
+            uicamTips.mouseDragThreshold = oldMouseDragThreldTips;
+            uicamTips.touchDragThreshold = oldTouchDragThreldTips;
         }
 
         GuidePanelRoot.EnableNpcClick();
