@@ -205,7 +205,7 @@ public class GuidePanelRoot : MonoBehaviour
 		for (int i = 0; i < mInstance.guideDisplays.Count; )
 		{
 			GuideDisplay gd = mInstance.guideDisplays[i];
-			if ((gd.gameObject) == null)
+			if (gd == null)
 			{
 				mInstance.guideDisplays.RemoveAt(i);
 			}
