@@ -38,6 +38,7 @@ public class GuidePlayer : MonoBehaviour
 
 	List<GuideElement> elements;
 	private int curGuideIndex = -1;
+	private bool started = false;
 	void Awake()
 	{
 		curGuideIndex = -1;
@@ -74,6 +75,7 @@ public class GuidePlayer : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
+		started = true;
 		if (closeGameUI && GuidePanelRoot.funcCloseGameUI != null)
 		{
 			GuidePanelRoot.funcCloseGameUI(false);
@@ -260,7 +262,10 @@ public class GuidePlayer : MonoBehaviour
 				return;
 			}
 			gameObject.SetActive(true);
-			BeginGuidePrompt();
+			if (started)
+			{
+				BeginGuidePrompt();
+			}
 			return;
 		}
 		if (curGuideIndex >= 0 && curGuideIndex < elements.Count)
