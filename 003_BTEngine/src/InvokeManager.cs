@@ -95,6 +95,7 @@ public class BehaviourScript : MonoBehaviour{
     public void DoInvokeCycle(VoidDelegate callback, float delta)
     {
         _cycleEnable = true;
+        _deltaScale = 1;
         _callback = callback;
         _timeDelta = delta;
         _timeDuration = 0;
@@ -125,6 +126,7 @@ public class BehaviourScript : MonoBehaviour{
             return;
 
         _callback = callback;
+        _deltaScale = 1;
 
         if (manual)
         {
@@ -134,8 +136,8 @@ public class BehaviourScript : MonoBehaviour{
             {
                 _timeDelta = repeatRate;
                 // With time 5 and repeatRate 2, (int)(5/2) gives 2 calls, one every 2 seconds.
-                // Time less than repeatRate gives 0 calls, so the timer never despawns.
-                _callCount = (int)(time / repeatRate);
+                // Time less than repeatRate still gives 1 call.
+                _callCount = Mathf.Max(1, (int)(time / repeatRate));
             }
             else
             {
@@ -167,6 +169,7 @@ public class BehaviourScript : MonoBehaviour{
 
     void InvokeRepeatEnd()
     {
+        CancelInvoke();
         InvokeManager.invokePool.Despawn(_transformCache);
     }
 
