@@ -49,6 +49,8 @@ public class LevelView : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             this.txt = www.error;
+            www.Dispose();
+            yield break;
         }
         if (www.isDone)
         {
@@ -56,7 +58,12 @@ public class LevelView : MonoBehaviour
             AsyncOperation m_LoadLevelRequest = Application.LoadLevelAsync(txt);
             // Wait until the level loading is done
             yield return m_LoadLevelRequest;
+            if (ab != null)
+            {
+                ab.Unload(false);
+            }
         }
+        www.Dispose();
         SetMovePrefab();
         yield break;
     }
