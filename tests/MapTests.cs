@@ -248,6 +248,12 @@ public class MapTests
         Assert.Contains(warnings, w => w.Contains("10103"));
         Assert.Empty(CreateScene.mAllBirthCommunicateGroupList[201].mCommunicateList);
         Assert.Single(CreateScene.mAllBirthCommunicateGroupList[101].mCommunicateList);
+
+        // A missing id drops only its own member: the next monster of the group still comes.
+        Load("nil");
+        Assert.True(LoadSaveMap.LoadMap(File.ReadAllText(MapXml).Replace("<MonsterEnemy enemyMapID=\"2\"",
+            "<MonsterEnemy enemyMapID=\"3\" position=\"0;0;13\" /><MonsterEnemy enemyMapID=\"2\""), true));
+        Assert.Equal(2, CreateScene.mAllBirthCommunicateGroupList[201].mCommunicateList.Single().enemyMapID);
     }
 
     [Fact]

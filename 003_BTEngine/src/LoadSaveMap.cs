@@ -557,7 +557,7 @@ public class LoadSaveMap : MonoBehaviour
                                     if (childX.Name == "MonsterEnemy")
                                     {
                                         bool playerIsEnough = GetObjectParam(childX);
-                                        if (!playerIsEnough) break;
+                                        if (!playerIsEnough) continue;
 
                                         GameObject playerGameObject = null;
                                         if (!isRunGame)
@@ -792,7 +792,7 @@ public class LoadSaveMap : MonoBehaviour
         }
 
         FileStream fs = new FileStream(toSavedPath, FileMode.Create);
-        StreamWriter sw = new StreamWriter(fs, Encoding.ASCII);
+        StreamWriter sw = new StreamWriter(fs, new UTF8Encoding(false));
 
         sw.WriteLine("dungeonID\tenemyMapID\tcommunicateName\tbehaviorMusicGroup\tenemyGroup\tenemyLevel\tenemyDifficulty\tbattleAiId\tisShowWaypoint\tshowDelayWaypoint\twaypointStyle\tfocusLifebarShowState\tfocusLifebarShowTime\tlifebarShowStyle\tfocusLifebarLayer\tlifebarShowState\tlifebarShowTime\ttriggerDelayTime\tmCommunicateType\tmEnemyType\tinitFightActive\tfightActiveRadius\tmCampId\tbirthAnimation\tisFadein\tenemyAIID\tstartMoveTo\tstartMoveType\tmoveEndDirection\tpatrolPointList\tpatrolRandomRadius\tpatrolStandTime\tpatrolMoveType\tpatrolTextID\tpatrolTextTimeSpan\ttraceRadius\tviewRadius\tviewAngel\tisViewAngel\tviewAngelSize\tfindTargerTextID\tmCameraOffset\teventTriggerType\ttriggerTextId\tfranticType\tdrop\tsurvivalTime\tisBossMusic\tbornTextID\tdeadTextID\texTaskID\tstoryType\trole_1_StoryID\trole_2_StoryID\trole_3_StoryID\trole_4_StoryID\tswitchScreen\tbirthBossAniPathName\tbossDelayShowUITime\tboosBirthNameUIID\tmonsterTextId\tskillLevels\tskillAdvLevels\tkillScore");
         foreach (var obj in allObjectParamDic.Values)
