@@ -318,7 +318,7 @@ public class LocalResMgr
 			m_dictLocalResource[path].AddGameObjectRef(go as GameObject);
 			m_dictGameObjectRes[go.GetInstanceID()] = m_dictLocalResource[path];
 
-			if(go == null || customData == null)
+			if(go == null)
 			{
 				
 				MyDebug.LogError("path:" + path + " name:" + name);
@@ -359,7 +359,7 @@ public class LocalResMgr
 		        in m_dictLocalResource)
 		{
 			k = k + "-" + kdc.Key 
-				+ " : " + kdc.Value.mAssetBundle.GetInstanceID() +" count:" + kdc.Value.mRefCount.Count + " #";
+				+ " : " + (kdc.Value.mAssetBundle != null ? kdc.Value.mAssetBundle.GetInstanceID().ToString() : "null") +" count:" + kdc.Value.mRefCount.Count + " #";
 			string t = "null";
 			if(kdc.Value.mRefrenceObject != null)
 			{
@@ -568,6 +568,7 @@ public class LocalResMgr
 					{
 						RunCallBackResourceReady(cur_Info.m_strpath, cur_Info.m_strPerfabName, cur_Info.m_Callback, (Object)null, cur_Info.m_customData, cur_Info.m_bIns);
 						DiscardUsage(cur_Info.m_scriptObj,cur_Info.m_strpath,null);
+						cur_Info.Release(false);
 						continue;
 					}
 					
@@ -580,6 +581,7 @@ public class LocalResMgr
 					{
 						MyDebug.LogError("" + cur_Info.m_strpath + " 's Script Obj has been destoryed!");
 						DiscardUsage(cur_Info.m_scriptObj,cur_Info.m_strpath,null);
+						cur_Info.Release(false);
 						continue;
 					}
 					
