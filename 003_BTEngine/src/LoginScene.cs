@@ -196,10 +196,7 @@ public class LoginScene : MonoBehaviour
  
         LoginScene._mSceneType = eLoadSceneType.showLogin;
         LoginScene.isDeleteDontDestroyOnLoad = _isDeleteDontDestroyOnLoad;
-        if (_isCheckRes)
-        {
-            LoginScene.tmpCheckRes = _isCheckRes;
-        }
+        LoginScene.tmpCheckRes = _isCheckRes;
         SceneCameraControl.SetSceneBasicShow(false);
         Application.LoadLevel(0);
     }
@@ -217,8 +214,8 @@ public class LoginScene : MonoBehaviour
             Texture2D tex = Resources.Load<Texture2D>(path);
             if (null != uitex && tex != null) 
             {
-                uitex.MakePixelPerfect ();
                 uitex.mainTexture = tex;
+                uitex.MakePixelPerfect ();
             }
         }
     
