@@ -62,6 +62,8 @@ public class SceneTests
         Assert.True(look.DoLookAtTransform(target, level, Vector3.up));
         Near(new Vector3(3, 1, 3), look.transform.position);
         PlayerLoop.Frame();
+        Assert.InRange(look.transform.position.y, 1.5f, 10.5f);
+        PlayerLoop.RunSeconds(0.5f);
         Near(new Vector3(3, 11, 3), look.transform.position);
 
         Transform turned = new GameObject("turned").transform;

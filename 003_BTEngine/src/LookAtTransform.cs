@@ -32,8 +32,7 @@ public class LookAtTransform : MonoBehaviour
         {
             targetPosition.y = targetY.position.y;
         }
-        mTransform.position = Vector3.SmoothDamp(mTransform.position, targetPosition, ref velocity, smoothTime);
-        mTransform.position = targetPosition + offset;
+        mTransform.position = Vector3.SmoothDamp(mTransform.position, targetPosition + offset, ref velocity, smoothTime);
     }
 
 
