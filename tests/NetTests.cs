@@ -114,6 +114,13 @@ public class NetTests : IDisposable
         Main._pingTime = DateTime.Now.AddSeconds(-30);
         Assert.True(Wait(() => Main.IsLongPing()));
         Assert.False(Main.IsConnected());
+
+        // A ping more than a minute old counts its whole age, not the seconds past the minute.
+        status = 0;
+        Connect();
+        Main._pingTime = DateTime.Now.AddSeconds(-70);
+        Assert.True(Wait(() => Main.IsLongPing()));
+        Assert.False(Main.IsConnected());
     }
 
     [Fact]

@@ -219,7 +219,7 @@ public class Main : MonoBehaviour
         // 如果上次更新时间大于n秒，进行一次网络循环
         if (liveUpdateTime <= deltaTime)
         {
-            _pinglongNotifyCounter += UnityEngine.Time.unscaledDeltaTime;
+            _pinglongNotifyCounter += deltaTime;
             UpdateNetClient();
 
             deltaTime = 0;
@@ -305,7 +305,7 @@ public class Main : MonoBehaviour
 
             UpdateRecvData();
 
-            double ts = (DateTime.Now - _pingTime).Seconds;
+            double ts = (DateTime.Now - _pingTime).TotalSeconds;
 
             if (ts > 15 && _pinglongNotifyCounter>5)
             {
@@ -362,7 +362,7 @@ public class Main : MonoBehaviour
 
             BSUpdateRecvData();
 
-            double ts = (DateTime.Now - _bsPingTime).Seconds;
+            double ts = (DateTime.Now - _bsPingTime).TotalSeconds;
 
             if (ts > 15 && _pinglongNotifyCounter > 5)
             {
@@ -694,7 +694,7 @@ public class Main : MonoBehaviour
 
         bool useDll = true;
 #if UNITY_IPHONE
-        useDll = true;
+        useDll = false;
 #endif
 
 # if UNITY_EDITOR
