@@ -142,6 +142,7 @@ public class MainCityTouch : MonoBehaviour
             touchDeltaPosition = Vector2.zero;
 
         }
+        touchDeltaPosition = Vector2.zero;
 
 
 
