@@ -82,6 +82,7 @@ public class Main_Dev : MonoBehaviour {
 		if(_netClient!=null)StopNetWork();
 		
 		_onRecvData += NetProcess.onProxy;
+		_raisesConnectSuccessEvent = false;
 		_netClient = new NetClient(hostName, port);
 	}
 	
