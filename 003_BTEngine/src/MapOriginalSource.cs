@@ -42,7 +42,8 @@ public class MapOriginalSource : MonoBehaviour
                 Object obj = Resources.Load(path);
                 AudioClip ac = obj as AudioClip;
               
-                AudioSource.PlayClipAtPoint(ac, Vector3.zero);
+                if (ac != null)
+                    AudioSource.PlayClipAtPoint(ac, Vector3.zero);
              
             }
 
