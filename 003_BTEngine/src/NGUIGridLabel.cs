@@ -175,6 +175,11 @@ public class NGUIGridLabel : UIGrid
             for (int i = mTransform.childCount-1; i >= 0; i--)
             {
                 UILabel tx = mTransform.GetChild(i).GetComponent<UILabel>();
+                if (tx == null)
+                {
+                    Debug.LogError(mTransform.GetChild(i).name + "节点类型不匹配");
+                    continue;
+                }
                 tx.overflowMethod = UILabel.Overflow.ResizeHeight;
                 tx.pivot = UIWidget.Pivot.Top;
             }
