@@ -74,7 +74,7 @@ public class NetClient
                 // For 10 bytes of data, nLen is 12 and the frame is 12 bytes long. Empty data
                 // gives nLen 2, which fails the check below, so the method returns false.
                 UInt16 nLen = (UInt16)(data.Length + 2);
-                if (nLen > 2 && nLen < UInt16.MaxValue)
+                if (nLen > 2 && data.Length + 2 < UInt16.MaxValue)
                 {
                     byte[] buf = new byte[nLen];
                     Array.Copy(BitConverter.GetBytes(nLen), 0, buf, 0, 2);
