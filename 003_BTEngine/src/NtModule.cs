@@ -747,10 +747,13 @@ public class NtModule : MonoBehaviour
 	public static void applicationStartup(string jsonOption)
 	{
 		NtModule.initializeClass();
-		NtModule.mModule.CallStatic("applicationStartup", new object[]
+		if (NtModule.mModule != null)
 		{
-			jsonOption
-		});
+			NtModule.mModule.CallStatic("applicationStartup", new object[]
+			{
+				jsonOption
+			});
+		}
 	}
 
 	public static void addLocalNotification(string message, int timeSinceNow)
