@@ -264,7 +264,7 @@ public class UITests
         PlayerLoop.RunSeconds(0.3f);
         Assert.Equal(1, timeUps);
         Assert.Equal(new Vector2(160, 50), clip.value);
-        Assert.Equal(" 3", counter.lblValue.text);
+        Assert.Equal(" 5", counter.lblValue.text);
         Assert.Equal(6.2f, bezier.transform.position.y, 3);
         PlayerLoop.RunSeconds(1.6f);
         Assert.Equal(new Vector2(300, 50), clip.value);

@@ -39,6 +39,9 @@ public class NumrIncTo : MonoBehaviour {
 			if(lblValue != null) {
 				lblValue.text = string.Format(formatString,  curval);
 			}
+			if(callback != null) {
+				callback();
+			}
 			return;
 		}
 
@@ -55,7 +58,7 @@ public class NumrIncTo : MonoBehaviour {
 
 		int absSub = to-fr;
 		realInterval = interval;
-		float totalUsedTime = Mathf.Abs(absSub)/interval;
+		float totalUsedTime = Mathf.Abs(absSub)*interval;
 
 		if(totalUsedTime < minTime) {
 			realInterval = minTime/absSub;
