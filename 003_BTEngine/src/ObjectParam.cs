@@ -111,17 +111,20 @@ public class ObjectParam : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The three flags are independent and fire in this order. They are never cleared in this
-	/// class, so after any arming they fire again each time detection is re-armed.
+	/// The three flags are independent and fire in this order. Each flag is cleared when it
+	/// fires, so an action fires only once per arming.
 	/// </summary>
 	private void BirthEvent() {
 		if (this.isTrigger) {
+			this.isTrigger = false;
 			this.BirthTriggerEvent();
 		}
 		if (this.isBrithEnemy) {
+			this.isBrithEnemy = false;
 			this.EventTriggerEvent();
 		}
 		if (this.isCameraOffset) {
+			this.isCameraOffset = false;
 			this.CameraOffsetEvent();
 		}
 	}
