@@ -880,13 +880,13 @@ public class UITests
         Input.acceleration = Vector3.zero;
         Assert.Equal(-1f, back.transform.localPosition.x);
 
-        // PromptScope draws its ring beside itself at start; a pulsing rectangle tints the line and hides it after its delay.
+        // PromptScope draws its ring beside itself at start; a pulsing rectangle replaces the ring, tints the line and hides it after its delay.
         PromptScope scope = Make<PromptScope>("scope", Node("ground"));
         scope.mLineMaterial = Make<MeshRenderer>("line").material;
         PlayerLoop.Frame();
         scope.DrawRect(Vector3.zero, Vector3.one, 0.1f, Color.red, true);
         PlayerLoop.Frame();
-        Assert.Equal(3, scope.transform.parent.childCount);
+        Assert.Equal(2, scope.transform.parent.childCount);
         Assert.Equal(Mathf.Sin(0.2f) * 0.5f + 0.6f, scope.mLineMaterial.GetColor("_TintColor").a, 4);
         PlayerLoop.RunSeconds(0.1f);
         Assert.False(scope.gameObject.activeSelf);

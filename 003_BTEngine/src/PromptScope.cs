@@ -26,13 +26,15 @@ public class PromptScope : MonoBehaviour
 
     void Start()
     {
-        DrawCircle(10, 100, Color.red);
+        if (mVectorLine == null)
+            DrawCircle(10, 100, Color.red);
 
     }
 
     public GameObject DrawCircle(float radius, float delay, Color color, bool alphaFlag = false)
     {
         tmpColor = color;
+        VectorLine.Destroy(ref mVectorLine);
         mVectorLine = new VectorLine("OrbitLine", new Vector3[150], color, mLineMaterial, 8.0f, LineType.Continuous);
         mVectorLine.drawTransform = this.transform;
         mVectorLine.material.SetColor("_TintColor", tmpColor);
@@ -49,6 +51,7 @@ public class PromptScope : MonoBehaviour
     public GameObject DrawRect(Vector3 topLeft, Vector3 bottomRight, float delay, Color color, bool alphaFlag = false)
     {
         tmpColor = color;
+        VectorLine.Destroy(ref mVectorLine);
         mVectorLine = new VectorLine("OrbitLine", new Vector3[60], color, mLineMaterial, 8.0f, LineType.Continuous);
         mVectorLine.drawTransform = this.transform;
         mVectorLine.material.SetColor("_TintColor", tmpColor);
@@ -64,6 +67,7 @@ public class PromptScope : MonoBehaviour
     public GameObject MakeCurve(float radius, float angle, float delay, Color color, bool alphaFlag = false)
     {
         tmpColor = color;
+        VectorLine.Destroy(ref mVectorLine);
         mVectorLine = new VectorLine("OrbitLine", new Vector3[130], color, mLineMaterial, 8.0f, LineType.Continuous);
         mVectorLine.drawTransform = this.transform;
         mVectorLine.material.SetColor("_TintColor", tmpColor);

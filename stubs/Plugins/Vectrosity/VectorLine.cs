@@ -56,5 +56,14 @@ namespace Vectrosity
         public void Draw3DAuto()
         {
         }
+
+        public static void Destroy(ref VectorLine line)
+        {
+            if (line != null)
+            {
+                Object.Destroy(line.vectorObject);
+                line = null;
+            }
+        }
     }
 }
