@@ -17,5 +17,5 @@ namespace RaldaVel
 	public delegate void VoidDelegate<Par1, Par2>(Par1 par1, Par2 par2);
 	public delegate void VoidDelegate<Par1, Par2, Par3>(Par1 par1, Par2 par2, Par3 par3);
 	public delegate void VoidDelegate<Par1, Par2, Par3, Par4>(Par1 par1, Par2 par2, Par3 par3, Par4 par4);
-	public delegate void VoidDelegate<Par1, Par2, Par3, Par4, Par5>(Par1 par1, Par2 par2, Par3 par3, Par5 par5);
+	public delegate void VoidDelegate<Par1, Par2, Par3, Par4, Par5>(Par1 par1, Par2 par2, Par3 par3, Par4 par4, Par5 par5);
 }
