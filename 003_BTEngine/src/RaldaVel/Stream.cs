@@ -75,7 +75,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 2 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 2);
             }
             // Low byte first: 0x1234 is written as 0x34 then 0x12, which matches the read order in
             // PopInt16.
@@ -86,7 +86,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 4 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 4);
             }
             // Little-endian: 0x01020304 lands as 04 03 02 01. The cast to byte keeps only the low
             // eight bits of each shifted value.
@@ -99,7 +99,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 8 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 8);
             }
             this.mBuffer[this.mEndIndex++] = (byte)value;
             this.mBuffer[this.mEndIndex++] = (byte)(value >> 0x08);
@@ -122,7 +122,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 2 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 2);
             }
             this.mBuffer[this.mEndIndex++] = (byte)value;
             this.mBuffer[this.mEndIndex++] = (byte)(value >> (0x08));
@@ -131,7 +131,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 4 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 4);
             }
             this.mBuffer[this.mEndIndex++] = (byte)value;
             this.mBuffer[this.mEndIndex++] = (byte)(value >> 0x08);
@@ -142,7 +142,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 8 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 8);
             }
             this.mBuffer[this.mEndIndex++] = (byte)value;
             this.mBuffer[this.mEndIndex++] = (byte)(value >> 0x08);
@@ -157,7 +157,7 @@ namespace RaldaVel
         {
             if (this.mEndIndex + 4 > this.mBuffer.Length)
             {
-                this.AddMem(this.mBuffer.Length << 1);
+                this.AddMem((this.mBuffer.Length << 1) + 4);
             }
             // BitConverter uses the machine's byte order, so floats are not explicitly
             // little-endian like the integers. PopFloat reads them back with the same convention.
