@@ -13,11 +13,11 @@ public class RendererEvent : MonoBehaviour
         {
             _entityController.isRendering = true;
         }
-        if (OnBecameVisibleEvent != null)
+        if (OnBecameVisibleEvent != null && _entityController != null)
         {
             OnBecameVisibleEvent(_entityController._id);
         }
-        if (QualityMgr.shadowQuadEnable == false)
+        if (QualityMgr.shadowQuadEnable == false && _entityController != null)
         {
             _entityController.EnableShadowQuad(true);
         }
@@ -29,11 +29,11 @@ public class RendererEvent : MonoBehaviour
         {
             _entityController.isRendering = false;
         }
-        if (OnBecameInvisibleEvent != null)
+        if (OnBecameInvisibleEvent != null && _entityController != null)
         {
             OnBecameInvisibleEvent(_entityController._id);
         }
-        if (QualityMgr.shadowQuadEnable == false)
+        if (QualityMgr.shadowQuadEnable == false && _entityController != null)
         {
             _entityController.EnableShadowQuad(false);
         }
