@@ -9,6 +9,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 public class SaveSkillPosition
 {
@@ -78,6 +79,8 @@ public class SaveSkillPosition
     public static void SetAnimationPosition(GameObject _prefab, string _stateName) 
     {
         if (_stateName.Equals(string.Empty)) { return; }
+
+        isSet = false;
 
         prefab = _prefab;
         stateName = _stateName;
@@ -153,13 +156,13 @@ public class SaveSkillPosition
 
         // The line format is state|interval:forward|(x,y,z);(x,y,z);... The forward vector uses
         // Vector3's default string form, while the positions write their raw float components.
-        string strLine = stateName + "|" + maxTime + ":" + posList[0] + "|";
+        string strLine = stateName + "|" + maxTime.ToString(CultureInfo.InvariantCulture) + ":" + posList[0] + "|";
 
         for (int i = 1,imax = posList.Count; i < imax; i++)
         {
             Vector3 a = posList[i];
 
-            strLine = strLine + "(" + a.x + "," + a.y + "," + a.z + ");";
+            strLine = strLine + "(" + a.x.ToString(CultureInfo.InvariantCulture) + "," + a.y.ToString(CultureInfo.InvariantCulture) + "," + a.z.ToString(CultureInfo.InvariantCulture) + ");";
         }
 
         sw.WriteLine(strLine);
