@@ -33,7 +33,7 @@ public class ScenceCameraRotate : MonoBehaviour {
 		// "6-3-45" sets distance 6, height 3 and angle 45. Any other part count leaves the camera
 		// unchanged, but the object still registers and schedules its end.
 		string[] targetAngle = mTargetAngle.Split(new char[]{ '-' });
-		if (targetAngle.Length == 3) {
+		if (targetAngle.Length == 3 && this.cameraTransform != null) {
 		    float tempDistance = float.Parse(targetAngle[0]);
 		    float tempHeight = float.Parse(targetAngle[1]);
 		    float tempAngle = float.Parse(targetAngle[2]);
