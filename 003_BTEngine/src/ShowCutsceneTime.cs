@@ -13,7 +13,7 @@ public class ShowCutsceneTime : MonoBehaviour
 	{ 
 		set 
 		{ 
-			GlobalVariable_Unity._runType = runType; 	
+			GlobalVariable_Unity._runType = runType = value; 	
 		} 
 	}
 
@@ -48,7 +48,8 @@ public class ShowCutsceneTime : MonoBehaviour
 
 	public void Stop()
 	{
-		c.Stop();
+		if (c != null)
+			c.Stop();
 		isShowCutsceneTime = false;
 	}
 }
