@@ -67,6 +67,7 @@ public static class SkillBehaviourTabProcess
 		System.IO.File.Delete(strBuildOutPath);
 		
 		_tabBehaviourState = fileStateCfg;
+		_behaviourState.Clear();
 		DoBuildTabFile();
 		
 		fileStateCfg.Clear();
