@@ -11,6 +11,8 @@ public class StorySpwanPrefab
 
     static List<String> weaponName = new List<string>();
 
+    static List<String> weaponKeyName = new List<string>();
+
     static List<String> effectName = new List<string>();
 
     static List<String> audioName = new List<string>();
@@ -24,6 +26,7 @@ public class StorySpwanPrefab
         prefabName.Clear();
         effectName.Clear();
         weaponName.Clear();
+        weaponKeyName.Clear();
         audioName.Clear();
         storyPrefab = new SceneBattleLoading();
     }
@@ -47,8 +50,9 @@ public class StorySpwanPrefab
                         {
                             if (!prefabName.Contains(p.prefabName))
                                 prefabName.Add(p.prefabName);
-                            if (!weaponName.Contains(p.weaponName))
+                            if (!weaponKeyName.Contains(p.weaponName))
                             {
+                                weaponKeyName.Add(p.weaponName);
                                 WeaponNameParam weapon = StoryLinePrefab.GetPrefabWeapon(p.weaponName);
                                 weaponName.Add(weapon._partBack);
                                 weaponName.Add(weapon._partLeft);
@@ -62,8 +66,9 @@ public class StorySpwanPrefab
                         {
                             if (!prefabName.Contains(temp.objectName))
                                 prefabName.Add(temp.objectName);
-                            if (!weaponName.Contains(temp.weaponName))
+                            if (!weaponKeyName.Contains(temp.weaponName))
                             {
+                                weaponKeyName.Add(temp.weaponName);
                                 WeaponNameParam weapon = StoryLinePrefab.GetPrefabWeapon(temp.weaponName);
                                 weaponName.Add(weapon._partBack);
                                 weaponName.Add(weapon._partLeft);
@@ -79,8 +84,9 @@ public class StorySpwanPrefab
                     {
                         if (!prefabName.Contains(temp.objectName))
                             prefabName.Add(temp.objectName);
-                        if (!weaponName.Contains(temp.weaponName))
+                        if (!weaponKeyName.Contains(temp.weaponName))
                         {
+                            weaponKeyName.Add(temp.weaponName);
                             WeaponNameParam weapon = StoryLinePrefab.GetPrefabWeapon(temp.weaponName);
                             weaponName.Add(weapon._partBack);
                             weaponName.Add(weapon._partLeft);
