@@ -256,7 +256,8 @@ public class SystemDesc : MonoBehaviour
         if (mGrid != null)
             mGrid.Reposition();
 		
-        FillIconState();	
+        if (obj.flag == SystemResult.enSysopen)
+            FillIconState();	
 	
 	}
     void OnDestroy()
