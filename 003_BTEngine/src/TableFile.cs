@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using RaldaVel;
 using UnityEngine;
 public partial class TableFile
@@ -43,7 +44,7 @@ public partial class TableFile
         List<string> lines = new List<string>();
         List<string> itemStr = new List<string>();
         String strLine = string.Empty;
-        while (!String.IsNullOrEmpty(strLine=str.ReadLine()))
+        while ((strLine=str.ReadLine()) != null)
         {
             lines.Add(strLine);
         }
@@ -210,7 +211,7 @@ public partial class TableFile
             return result;
         }
 
-        if (!float.TryParse(data, out result))
+        if (!float.TryParse(data, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
         {
             MyDebug.LogErrorFormat("{0} parse error row:{1}. col:{2}, data:{3}", mName, row, col, data);
             return result;
@@ -225,7 +226,7 @@ public partial class TableFile
         float[] result = new float[strArray.Length];
         for(int i = 0, imax = strArray.Length; i < imax; ++i)
         {
-            if (!float.TryParse(strArray[i], out result[i]))
+            if (!float.TryParse(strArray[i], NumberStyles.Float, CultureInfo.InvariantCulture, out result[i]))
             {
                 MyDebug.LogErrorFormat("{0} parse error row:{1}. col:{2}, data:{3}", mName, row, col, strArray);
                 return new float[0];
@@ -369,7 +370,7 @@ public partial class TableFile
         }
         string[] arr = strValue.Split(split);
         float v1, v2;
-        if (arr.Length == 2 && float.TryParse(arr[0], out v1) && float.TryParse(arr[1], out v2))
+        if (arr.Length == 2 && float.TryParse(arr[0], NumberStyles.Float, CultureInfo.InvariantCulture, out v1) && float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out v2))
         {
             return new Vector2(v1, v2);
         }
@@ -388,7 +389,7 @@ public partial class TableFile
         if (arr.Length == 4)
         {
             float v1, v2, v3, v4;
-            if (float.TryParse(arr[0], out v1) && float.TryParse(arr[1], out v2) && float.TryParse(arr[2], out v3) && float.TryParse(arr[3], out v4))
+            if (float.TryParse(arr[0], NumberStyles.Float, CultureInfo.InvariantCulture, out v1) && float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out v2) && float.TryParse(arr[2], NumberStyles.Float, CultureInfo.InvariantCulture, out v3) && float.TryParse(arr[3], NumberStyles.Float, CultureInfo.InvariantCulture, out v4))
             {
                 return new Color(v1 / 255.0f, v2 / 255.0f, v3 / 255.0f, v4 / 255.0f);
             }
@@ -396,7 +397,7 @@ public partial class TableFile
         else
         {
             float v1, v2, v3;
-            if (arr.Length == 3 && float.TryParse(arr[0], out v1) && float.TryParse(arr[1], out v2) && float.TryParse(arr[2], out v3))
+            if (arr.Length == 3 && float.TryParse(arr[0], NumberStyles.Float, CultureInfo.InvariantCulture, out v1) && float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out v2) && float.TryParse(arr[2], NumberStyles.Float, CultureInfo.InvariantCulture, out v3))
             {
                 return new Color(v1 / 255.0f, v2 / 255.0f, v3 / 255.0f, 1.0f);
             }
@@ -417,7 +418,7 @@ public partial class TableFile
 
     public static bool Getfloat(int row, int col, string input, out float result)
     {
-        if (!float.TryParse(input, out result))
+        if (!float.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
         {
             return false;
         }
