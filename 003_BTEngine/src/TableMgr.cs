@@ -123,6 +123,16 @@ public class TableMgr
         if (obj == null)
         {
             Debug.LogError(path + "  " + name + " Load null ");
+            mCount--;
+            if( mCount == 0 )
+            {
+                if( OnFileReadFinish != null )
+                {
+                    OnFileReadFinish();
+                }
+                MyDebug.Log("Unity read table finish");
+            }
+            LocalResMgr.Instance.DiscardUsage(this, path, null);
             return;
         }
 
