@@ -25,6 +25,7 @@ public class TweenCurve : UITweener
 	public override void ResetValue()
 	{
 		base.ResetValue();
-		transform.position = mCurve.GetPosition(0);
+		if( mCurve != null )
+			transform.position = mCurve.GetPosition(0);
 	}
 }
