@@ -10,6 +10,7 @@ public class TweenTweeners : UITweener
     private Transform mTransform;
     private int mPlayIndex = -1;
     private bool mIsPlayForward;
+    private bool mNeedReset = true;
 
     //对象节点
     public Transform triggerTrans
@@ -48,6 +49,10 @@ public class TweenTweeners : UITweener
                 Play(curIndex);
             }
         }
+        if (isFinished)
+        {
+            mNeedReset = true;
+        }
     }
 
     void Play(int curIndex)
@@ -68,10 +73,11 @@ public class TweenTweeners : UITweener
     void IsPlay()
     {
         var isPlayForward = amountPerDelta > 0;
-        if (mIsPlayForward != isPlayForward)
+        if (mNeedReset || mIsPlayForward != isPlayForward)
         {
             mPlayIndex = isPlayForward ? -1 : mTweenList.Count;
             mIsPlayForward = isPlayForward;
+            mNeedReset = false;
         }
     }
 
