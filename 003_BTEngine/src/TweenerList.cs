@@ -222,14 +222,20 @@ public class TweenerList : MonoBehaviour
             {
                 node.forwardDelay = 0;
             }
-            node.tweener.delay = node.forwardDelay;
+            if (node.tweener != null)
+            {
+                node.tweener.delay = node.forwardDelay;
+            }
 
             node.forwardDuration += value;
             if (node.forwardDuration < 0)
             {
                 node.forwardDuration = 0;
             }
-            node.tweener.duration = node.forwardDuration;
+            if (node.tweener != null)
+            {
+                node.tweener.duration = node.forwardDuration;
+            }
         }
     }
 
