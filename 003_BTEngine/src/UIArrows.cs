@@ -75,9 +75,12 @@ public class UIArrows : MonoBehaviour
     /// </summary>
     public void RefreshState()
     {
-        mTargetView.InvalidateBounds();
-        var bounds = mTargetView.bounds;
-        var boundsSize = bounds.size;
+        if (mTargetView != null)
+        {
+            mTargetView.InvalidateBounds();
+            var bounds = mTargetView.bounds;
+            var boundsSize = bounds.size;
+        }
 
         var panelSize = mTargetPanel.GetViewSize();
 
