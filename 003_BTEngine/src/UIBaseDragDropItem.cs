@@ -158,7 +158,7 @@ public class UIBaseDragDropItem : MonoBehaviour
 			if (mTrans != null)
 				mTrans.localRotation = Quaternion.Euler(0f, 0.5f*-delta.x*1, 0f) * mTrans.localRotation;
 			else
-				mTrans.localRotation = Quaternion.Euler(0f, 0.5f*-delta.x*1, 0f) * mTrans.localRotation;
+				transform.localRotation = Quaternion.Euler(0f, 0.5f*-delta.x*1, 0f) * transform.localRotation;
 		}
 		if (!mDragging) return;
 		if (!enabled || mTouchID != UICamera.currentTouchID) return;
