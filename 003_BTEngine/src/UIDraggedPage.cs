@@ -276,7 +276,7 @@ public class UIDraggedPage : MonoBehaviour
     //滑动到指定页面
     public bool SwitchToPage(int nPageIndex, bool imm = false)
     {
-        // Vertical pages are clamped to 0..mPageCount and move the content up by index × page
+        // Vertical pages are clamped to 0..mPageCount-1 and move the content up by index × page
         // size. Horizontal indices are negated and clamped to -(mPageCount-1)..0. Example: page 2
         // of 5 with size 640 gives -1280 + mOrgPos.x, and mTargetPageIndex becomes 2.
         int    pageindex = nPageIndex;
@@ -287,9 +287,9 @@ public class UIDraggedPage : MonoBehaviour
             {
                 pageindex = 0;
             }
-            else if (pageindex > mPageCount)
+            else if (pageindex > mPageCount - 1)
             {
-                pageindex = mPageCount;
+                pageindex = mPageCount - 1;
             }
             offset_x = pageindex * mPageSize;
         }
