@@ -22,6 +22,10 @@ public class UIFollow : MonoBehaviour
                 return;
             }
             enabled = true;
+            if (mTrigger == null)
+            {
+                mTrigger = transform;
+            }
             mTrigger.position = mPoint.position - (mGoal.position - mTrigger.position);
         }
     }
