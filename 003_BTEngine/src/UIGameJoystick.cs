@@ -189,12 +189,13 @@ public class UIGameJoystick : MonoBehaviour
         {
             bPress = false;
             mIsKeyDown = false;
-            OnJoystickPositionChangeEnd(Vector3.zero);
+            if (OnJoystickPositionChangeEnd != null) OnJoystickPositionChangeEnd(Vector3.zero);
         }
 	}
     void OnDestroy()
     {
-        _Instance = null;
+        if (_Instance == this)
+            _Instance = null;
     }
 
     public static Vector2 GetTouchPosition()
