@@ -43,7 +43,7 @@ public class UILookAtTransform : MonoBehaviour {
             }
             if (mCamera == null)
                 return;
-			if(pos.Equals(prePos) && preCameraPos.Equals(mCamera.transform.position) && preCameraQua.Equals(mCamera.transform.rotation))
+			if(!isSmoothDamp && pos.Equals(prePos) && preCameraPos.Equals(mCamera.transform.position) && preCameraQua.Equals(mCamera.transform.rotation))
 				return;
 			prePos = pos;
 			preCameraPos = mCamera.transform.position;
