@@ -26,6 +26,7 @@ public class UIMyDragDropItem : UIBaseDragDropItem
 			{
 				EventDispatcher.Dispatch(-989, (Object)this);
 				NGUITools.Destroy(this.gameObject);
+				return;
 			}
         }
 		
