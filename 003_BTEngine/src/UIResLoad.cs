@@ -322,6 +322,7 @@ public class UIResLoad : MonoBehaviour
             curLoadType = eLoadType.loadRes;
         }
         ResourcesVersion.VersionCheckEvent -= VersionCheckEvent;
+        ResourcesVersion.VersionCheckTextEvent -= VersionCheckTextEvent;
         ResourcesVersion.VersionProgressEvent -= VersionProgressEvent;
     }
     void VersionCheckTextEvent(string text)
