@@ -251,18 +251,24 @@ public class UITextureAsync : MonoBehaviour
 		if (mTemRes == null)
 		{
 			MyDebug.LogError("加载的资源转换出问题: " + resPath);
-			// A loaded object that is not a Texture has its usage given back at once, since
-			// nothing will hold it.
-			mLoadRefCount--;
-			LocalResMgr.Instance.DiscardUsage(GetLoadObj(), resPath, null);
+			// A loaded object that is not a Texture has its usage given back at once by buffered
+			// instances, since nothing will hold it; others give it back on release.
+			if (mIsUseBuffer)
+			{
+				mLoadRefCount--;
+				LocalResMgr.Instance.DiscardUsage(GetLoadObj(), resPath, null);
+			}
 			return;
 		}
-		
-		SetMainTexture(obj as Texture);		// 设置贴图
-		
-		if (mUITexture != null)						// 设置完贴图后再显示
+
+		if (string.Equals(resName, mResName))			// a load for a name since replaced is not shown
 		{
-            mUITexture.enabled = true;
+			SetMainTexture(obj as Texture);		// 设置贴图
+			
+			if (mUITexture != null)						// 设置完贴图后再显示
+			{
+	            mUITexture.enabled = true;
+			}
 		}
 
 		if (mIsUseBuffer)									// 常驻对象，缓存贴图。
