@@ -54,6 +54,7 @@ public class UITweenPanelSize : MonoBehaviour
     /// </summary>
     public void CompletedImmediately()
     {
+        mRunBeginTime = 0;
         this.enabled = false;
 		if ( onFinish.Count > 0 ) EventDelegate.Execute(onFinish);
     }
