@@ -409,13 +409,13 @@ public class UITests
         List<string> log = new List<string>();
         VoidIdentityObjectDelegate hear = (e, o) => log.Add(e + " " + o.name);
 
-        // UIWrapper: press -993, release -992, click -998, long press -994 after a second held; a drag cancels both of the last.
+        // UIWrapper: press -993, release -992, click -998, long press -994 after a second held (no click follows it); a drag cancels both of the last.
         UIEventTrigger btn = Button("btn");
         EventDispatcher.AddListener(btn.gameObject.GetInstanceID(), hear);
         Tap(btn.gameObject, 0.2f);
         Tap(btn.gameObject, 1.1f);
         Tap(btn.gameObject, 1.1f, true);
-        Assert.Equal(new[] { "-993 btn", "-996 btn", "-992 btn", "-998 btn", "-993 btn", "-994 btn", "-992 btn", "-998 btn", "-993 btn", "-992 btn" }, log);
+        Assert.Equal(new[] { "-993 btn", "-996 btn", "-992 btn", "-998 btn", "-993 btn", "-994 btn", "-992 btn", "-993 btn", "-992 btn" }, log);
 
         // UIObject hands its life cycle and its button's clicks to its dispatch function.
         UIObject obj = Make<UIObject>("obj", null, false);

@@ -4,7 +4,7 @@
  * object's instance ID; lifecycle and animation milestones are sent as messages too. A press
  * records the time, clears the drag flag and schedules checkLongPress after clickCheckTm seconds.
  * A release or a drag keeps the long press from firing. A click is dropped if the object was
- * dragged, or if it is still held past that threshold.
+ * dragged, or if it was held past that threshold.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -32,6 +32,7 @@ public class UIWrapper : MonoBehaviour {
     float startPressTm;
     bool beingPress = false;
     bool dragged = false;
+    bool longPressed = false;
     
     void Awake()
     {
@@ -45,8 +46,10 @@ public class UIWrapper : MonoBehaviour {
 
     public void TestCallback()
     {
-        evtOnClick(gameObject);
-        evtOnPress(gameObject);
+        if (evtOnClick != null)
+            evtOnClick(gameObject);
+        if (evtOnPress != null)
+            evtOnPress(gameObject);
     }
     
     void OnDestroy()
@@ -101,11 +104,8 @@ public class UIWrapper : MonoBehaviour {
 
     public void OnTrigClick()
     {
-        float time = Time.time - startPressTm;
-        // Example: a click that arrives 1.5 s after the press while still held is ignored, and one
-        // that arrives after 0.4 s is reported. Once a release has cleared beingPress, the elapsed
-        // time no longer matters.
-        if (!(beingPress && time > clickCheckTm))
+        // A click that follows a long press is ignored, though the release has cleared beingPress.
+        if (!longPressed)
         {
             if (!dragged)
             {
@@ -118,6 +118,7 @@ public class UIWrapper : MonoBehaviour {
             }
         }
         beingPress = false;
+        longPressed = false;
     }
 
     void FixedUpdate()
@@ -137,6 +138,7 @@ public class UIWrapper : MonoBehaviour {
     public void OnTrigPress()
     {
         dragged = false;
+        longPressed = false;
         startPressTm = Time.time;
         beingPress = true;
 
@@ -159,6 +161,7 @@ public class UIWrapper : MonoBehaviour {
     {
         if (beingPress && _CurrPressObj != null && !dragged)
         {
+            longPressed = true;
             EventDispatcher.Dispatch(gameObject.GetInstanceID(), -994, _CurrPressObj);
             if (evtOnLongPress != null)
                 evtOnLongPress(_CurrPressObj);
