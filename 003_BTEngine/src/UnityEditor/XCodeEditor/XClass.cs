@@ -36,9 +36,10 @@ namespace UnityEditor.XCodeEditor {
 		   		return;
 			}
 			
-			// Takes the last newline at or before the character right after the marker, so
-			// "a\nfoo\nb" with marker "foo" becomes "a\nfoo\n", then text, then "\n\nb".
-			Int32 end = result.LastIndexOf("\n",pos + below.Length);
+			// Takes the first newline at or after the character right after the marker (or the end
+			// of the text), so "a\nfoo\nb" with marker "foo" becomes "a\nfoo\n", then text, then "\n\nb".
+			Int32 end = result.IndexOf("\n",pos + below.Length);
+			if(end == -1) end = result.Length;
 			result = result.Substring(0,end) + "\n" + text + "\n"+ result.Substring(end);
 			
 			StreamWriter writer = new StreamWriter(filePath);
