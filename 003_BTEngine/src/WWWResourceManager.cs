@@ -120,7 +120,7 @@ public static class WWWResourceManager
 
         ResourceLoader task = mLoaderList[0];
 
-        for (int i = 0; i < MAX_TASK_COUNT; i++)
+        for (int i = mLoadingList.Count; i < MAX_TASK_COUNT; i++)
         {
             // Every pass after the first begins from a loader that has just started, so
             // GetNextNotLoaded moves on past it.
