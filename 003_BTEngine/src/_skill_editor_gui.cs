@@ -443,7 +443,7 @@ public class _skill_editor_gui : MonoBehaviour
         GUI.Label(new Rect(20, Screen.height - 120, 200, FONT_BACKGROUND_HEIGHT), "动作名字：" + curPlayActionName, skin.label);
         GUI.Label(new Rect(240, Screen.height - 120, 120, FONT_BACKGROUND_HEIGHT), "总帧数：" + totalFrameCount, skin.label);
         // Example: frame 18 of 45 shows 40.00%, since {0:F} gives two decimals.
-        GUI.Label(new Rect(400, Screen.height - 120, 200, FONT_BACKGROUND_HEIGHT), "当前帧数：" + curFrameCount + " (" + string.Format("{0:F}", ((float)curFrameCount / (float)totalFrameCount) * 100) + "%)", skin.label);
+        GUI.Label(new Rect(400, Screen.height - 120, 200, FONT_BACKGROUND_HEIGHT), "当前帧数：" + curFrameCount + " (" + string.Format("{0:F}", totalFrameCount > 0 ? ((float)curFrameCount / (float)totalFrameCount) * 100 : 0f) + "%)", skin.label);
         curPlayerSpd = GUI.HorizontalSlider(new Rect(800, Screen.height - 120, 160, 50), curPlayerSpd, 0, 1, skin.horizontalScrollbar, skin.horizontalScrollbarThumb);
         GUI.Label(new Rect(970, Screen.height - 120, 85, FONT_BACKGROUND_HEIGHT), "速度：" + string.Format("{0:F}", curPlayerSpd), skin.label);
 
@@ -456,11 +456,11 @@ public class _skill_editor_gui : MonoBehaviour
             spdParam_1 = tmpCurPlayerSpd;
         }
 
-        // The first press sends true and sets the animation factor to 0. Each later press flips
-        // both the flag and the factor again.
+        // The first press sends true and sets the animation factor to 0. Each later press sets
+        // the flag from the current factor (true when pausing) and flips the factor again.
         if (GUI.Button(new Rect(10, Screen.height - 75, 80, 50), "暂停/播放", skin.button))
         {
-            isPlay = !isPlay;
+            isPlay = spdParam_2 != 0;
             if (PlayEvent != null)
             {
                 PlayEvent(isPlay);
