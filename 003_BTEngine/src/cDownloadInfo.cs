@@ -146,7 +146,7 @@ public class cDownloadInfo
             {
                 if (m_type.Equals(eResourceType.t_table))
                 {
-                    return m_ab.mainAsset;
+                    return m_ab != null ? m_ab.mainAsset : null;
                 }
                 else
                 {
@@ -301,7 +301,7 @@ public class cDownloadInfo
                                     {
                                         return true;
                                     }
-                                    if (mLoadAsyncCountByOrder[m_eOrder] > getMaxAsyncCount(m_eOrder))
+                                    if (mLoadAsyncCountByOrder[m_eOrder] >= getMaxAsyncCount(m_eOrder))
                                     {
                                         return false;
                                     }
@@ -351,7 +351,7 @@ public class cDownloadInfo
             }
             else if (m_ab != null && m_curRequest == null)
             {                
-                if (mLoadAsyncCountByOrder[m_eOrder] > getMaxAsyncCount(m_eOrder))
+                if (mLoadAsyncCountByOrder[m_eOrder] >= getMaxAsyncCount(m_eOrder))
                 {
                     return false;
                 }
