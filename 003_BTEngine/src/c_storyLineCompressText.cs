@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class c_storyLineCompressText
 {
@@ -37,15 +38,15 @@ public class c_storyLineCompressText
 		this.WeaponName = file.GetString(row, "WeaponName");
 		this.modelScale = file.Getfloat(row, "modelScale");
 		string[] strs = file.GetString(row, "modelOffsetXY").Split(';');
-		this.modelOffsetXY = new Vector3(float.Parse(strs[0]), float.Parse(strs[1]), float.Parse(strs[2]));
+		this.modelOffsetXY = new Vector3(float.Parse(strs[0], CultureInfo.InvariantCulture), float.Parse(strs[1], CultureInfo.InvariantCulture), float.Parse(strs[2], CultureInfo.InvariantCulture));
 		this.modelRotateY = file.GetInteger(row, "modelRotateY");
 		this.talkActions = file.GetString(row, "talkActions");
 		strs = file.GetString(row, "namePosition").Split(';');
-		this.namePosition = new Vector3(float.Parse(strs[0]), float.Parse(strs[1]), float.Parse(strs[2]));
+		this.namePosition = new Vector3(float.Parse(strs[0], CultureInfo.InvariantCulture), float.Parse(strs[1], CultureInfo.InvariantCulture), float.Parse(strs[2], CultureInfo.InvariantCulture));
 		this.nameSize = file.GetInteger(row, "nameSize");
 		this.nameText = file.GetString(row, "nameText");
 		strs = file.GetString(row, "dialogPosition").Split(';');
-		this.dialogPosition = new Vector3(float.Parse(strs[0]), float.Parse(strs[1]), float.Parse(strs[2]));
+		this.dialogPosition = new Vector3(float.Parse(strs[0], CultureInfo.InvariantCulture), float.Parse(strs[1], CultureInfo.InvariantCulture), float.Parse(strs[2], CultureInfo.InvariantCulture));
 		this.dialogSize = file.GetInteger(row, "dialogSize");
 		this.dialogText = file.GetString(row, "dialogText");
 	}
