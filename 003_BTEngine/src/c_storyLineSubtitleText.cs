@@ -3,6 +3,7 @@
  * parsed from text. Load fills the map, and GetThis returns null silently for unknown ids.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 /// <summary>
 ///<para>关卡表现---字幕文本表</para>
@@ -18,9 +19,9 @@ public class c_storyLineSubtitleText
     {
         id = file.GetInteger(row, "id");
         // Position is stored as "x;y;z", so "1.5;-2;0" gives (1.5, -2, 0). A value with fewer than
-        // three parts throws, and float.Parse follows the current culture.
+        // three parts throws, and float.Parse uses the invariant culture.
         string[] position = file.GetString(row, "dialogPosition").Split(';');
-        dialogPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), float.Parse(position[2]));
+        dialogPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
         dialogSize = file.GetInteger(row, "dialogSize");
         dialogText = file.GetString(row, "dialogText");
     }
