@@ -140,6 +140,10 @@ public class Event_SetCompressTips : CutsceneEvent
             }
             else
             {
+                if (prefab != null)
+                {
+                    StoryLinePrefab.instance.DespawnPrefab(spwanName, prefab);
+                }
                 tmpPrefab = prefab = StoryLinePrefab.instance.SpawnPrefab(spwanName,objectName);
                 if(tmpPrefab !=null)
                 {
@@ -213,6 +217,7 @@ public class Event_SetCompressTips : CutsceneEvent
 
         Transform btn = compressTips.transform.FindChild("Button");
 
+        StoryLinePrefab.OnClickStoryLineEvent -= OnButtonClick;
         if (isClickTrigger)
         {
             StoryLinePrefab.OnClickStoryLineEvent += OnButtonClick;
@@ -272,6 +277,7 @@ public class Event_SetCompressTips : CutsceneEvent
                 {
                     Debug.LogError(prefab.name + " 没有找到孩子物体 ");
                 }
+                prefab = null;
             }
         }
         else
