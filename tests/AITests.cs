@@ -1,4 +1,4 @@
-// Tests of the AI (J13-J15): behaviour trees from the shipped data, the frame AI under Main's FixedUpdate, the simple enemy AI.
+// Tests of the AI: behaviour trees from the shipped data, the frame AI under Main's FixedUpdate, the simple enemy AI.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Tests of the tutorial guide (J27): a guide bundle loaded and played step by step on the scene's guide panel.
+// Tests of the tutorial guide: a guide bundle loaded and played step by step on the scene's guide panel.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Map loader and dungeon flow (J19, J20): the shipped map 101 and monster table loaded through LocalResMgr, waves to the level's end.
+// Map loader and dungeon flow: the shipped map 101 and monster table loaded through LocalResMgr, waves to the level's end.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

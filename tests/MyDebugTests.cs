@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J2: MyDebug hosted by the Unity stand-in.
+// MyDebug hosted by the Unity stand-in.
 public class MyDebugTests
 {
     static readonly FieldInfo LogText = typeof(MyDebug).GetField("mDebugLog", BindingFlags.NonPublic | BindingFlags.Static);

@@ -1,4 +1,4 @@
-// The game link (J3) and the BS link (J4) through Main's static API against the server stand-in on 127.0.0.1.
+// The game link and the BS link through Main's static API against the server stand-in on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Resources, tables and settings (J6–J11): the loading scene's version check and hot update against a loopback
+// Resources, tables and settings: the loading scene's version check and hot update against a loopback
 // server serving the shipped server files, the asset-bundle cache, tables and settings, the JSON reader, the dev
 // auto-update and scene loading, all on the shipped data under 003_BTEngine/Data and Resources.
 using System;

@@ -1,4 +1,4 @@
-// Cameras and input (J21), NPCs (J22) and audio (J23): scene components run by the player loop on input the test sends as the engine would.
+// Cameras and input, NPCs and audio: scene components run by the player loop on input the test sends as the engine would.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

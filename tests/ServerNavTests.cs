@@ -4,7 +4,7 @@ using ServerNav;
 using UnityEngine;
 using Xunit;
 
-// J38: a Z-shaped floor ([0,4]x[0,2], [2,4]x[2,4], [2,6]x[4,6]) of 6 triangles; paths turn at (2,2) and (4,4).
+// A Z-shaped floor ([0,4]x[0,2], [2,4]x[2,4], [2,6]x[4,6]) of 6 triangles; paths turn at (2,2) and (4,4).
 public class ServerNavTests
 {
     const string Mesh = "i:0,1,6,0,6,7,1,2,6,2,5,6,2,3,4,2,4,5;v:0_0_0,4_0_0,4_0_4,6_0_4,6_0_6,2_0_6,2_0_2,0_0_2;s:0.5;"

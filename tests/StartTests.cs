@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J1: the program's start through Main on the stand-in host.
+// The program's start through Main on the stand-in host.
 public class StartTests
 {
     static List<string> HostMain()

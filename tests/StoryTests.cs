@@ -1,4 +1,4 @@
-// Story lines (J24) and cutscene events (J25): the shipped story_001 bundle is loaded through LocalResMgr and
+// Story lines and cutscene events: the shipped story_001 bundle is loaded through LocalResMgr and
 // its events are fired on made-up targets, as the timeline would at their points.
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using UnityEditor.XCodeEditor;
 using UnityEngine;
 using Xunit;
 
-// J32-J37: the Android SDK bridge, utilities, Arabic text, the table-class generator, the skill editor and test tools, the iOS build helpers.
+// The Android SDK bridge, utilities, Arabic text, the table-class generator, the skill editor and test tools, the iOS build helpers.
 public class ToolsTests
 {
     static readonly string Work = Path.Combine(Host.Root, "tools");
@@ -36,7 +36,6 @@ public class ToolsTests
         return dir;
     }
 
-    // J32
     [Fact]
     public void NtModuleStartsAndRaisesJavaMessagesAsEvents()
     {
@@ -112,7 +111,6 @@ public class ToolsTests
         Screen.orientation = ScreenOrientation.LandscapeLeft;
     }
 
-    // J33
     [Fact]
     public void UtilitiesConvertSplitAndPool()
     {
@@ -166,7 +164,6 @@ public class ToolsTests
         Assert.Equal(-4, new _Int(-7) + 3);
     }
 
-    // J34
     [Fact]
     public void ArabicFixerFixesLinesAndLeavesLatinWordsInPlace()
     {
@@ -179,7 +176,6 @@ public class ToolsTests
         Assert.False(ArabicFixerTool.useHinduNumbers);
     }
 
-    // J35
     [Fact]
     public void ConfigurationToolWritesATableClass()
     {
@@ -196,7 +192,6 @@ public class ToolsTests
         Assert.Contains("                    mInfos.Add(p.id, p);", cs);
     }
 
-    // J36
     [Fact]
     public void SkillEditorPanelRaisesItsEventsAndRecordsAMoveFile()
     {
@@ -348,7 +343,6 @@ public class ToolsTests
         Assert.Same(em, EditorManager.GetInstance());
     }
 
-    // J37
     [Fact]
     public void XClassWritesBelowAndReplacesMarkers()
     {

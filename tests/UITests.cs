@@ -1,4 +1,4 @@
-// Tests of the NGUI UI jobs (J26, J28-J31): tweens, paged scroll, joystick, event bridges, widgets and screens.
+// Tests of the NGUI UI jobs: tweens, paged scroll, joystick, event bridges, widgets and screens.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The wire helpers (J5): RaldaVel.Stream, TextProtocol, RaldaVel.EncryptControl, RaldaVel.GEvent on made-up values.
+// The wire helpers: RaldaVel.Stream, TextProtocol, RaldaVel.EncryptControl, RaldaVel.GEvent on made-up values.
 using System;
 using System.Text;
 using RaldaVel;

@@ -1,4 +1,4 @@
-// Pools, effects, load queues, entities, bullets and the event bus (J12, J16, J17, J18).
+// Pools, effects, load queues, entities, bullets and the event bus.
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
