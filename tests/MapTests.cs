@@ -233,6 +233,18 @@ public class MapTests
         Assert.Empty(ends);
         Kill(spawned[1]);
         Assert.Equal(new[] { true }, ends);
+
+        // A boss-death win listed after the all-dead one: killing the boss wins while a plain group still lives.
+        Load("nil");
+        spawned.Clear();
+        ends.Clear();
+        LoadSaveMap.LoadMap("<XML><Enemy>" + Wave(5, Group(5, 1, "monster", "lastOutTime", 2).Replace("'boss'", "'monster'")
+            + Group(5, 2, "monster", "lastOutTime", 1)) + "</Enemy></XML>", true);
+        StartBattle(new LevelConditionParam(), new LevelConditionParam { gamePassWin = eGamePassWinParam.bossDeath });
+        PlayerLoop.RunSeconds(1f);
+        Assert.Equal(new[] { "20002", "20001" }, spawned.Select(g => g.name));
+        Kill(spawned[1]);
+        Assert.Equal(new[] { true }, ends);
     }
 
     [Fact]
