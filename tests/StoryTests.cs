@@ -287,7 +287,7 @@ public class StoryTests
         Animator animator = hero.GetComponentInChildren<Animator>();
         Assert.Equal(new object[] { "hero", new Vector3(1, 0, 2), LayerMask.NameToLayer("UIStory"), 3 },
             new object[] { hero.name, hero.localPosition, animator.gameObject.layer, animator.GetInteger("state") });
-        Assert.Contains(StoryLinePrefab.mSpwanPrefabParam, p => p.modelTransform == hero);
+        Assert.Single(StoryLinePrefab.mSpwanPrefabParam, p => p.modelTransform == hero);
 
         Transform actors = hero.parent;
         Event<Event_PlayAnimator>("Spawn", new { parentObject = actors, mAnimationName = "run", mBool = true, mSpeed = 1.5f }).Play();
