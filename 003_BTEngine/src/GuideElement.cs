@@ -446,7 +446,7 @@ public class GuideElement : MonoBehaviour
         {
             if (guideCondition[i] == enTriggerBy.etb_after_seconds)
             {
-                guideTimer = float.Parse(guideParams[i]);
+                guideTimer = float.Parse(guideParams[i], System.Globalization.CultureInfo.InvariantCulture);
             }
             else if (guideCondition[i] == enTriggerBy.etb_mouse_clicked)
             {
