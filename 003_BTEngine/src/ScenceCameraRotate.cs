@@ -34,9 +34,9 @@ public class ScenceCameraRotate : MonoBehaviour {
 		// unchanged, but the object still registers and schedules its end.
 		string[] targetAngle = mTargetAngle.Split(new char[]{ '-' });
 		if (targetAngle.Length == 3 && this.cameraTransform != null) {
-		    float tempDistance = float.Parse(targetAngle[0]);
-		    float tempHeight = float.Parse(targetAngle[1]);
-		    float tempAngle = float.Parse(targetAngle[2]);
+		    float tempDistance = float.Parse(targetAngle[0], System.Globalization.CultureInfo.InvariantCulture);
+		    float tempHeight = float.Parse(targetAngle[1], System.Globalization.CultureInfo.InvariantCulture);
+		    float tempAngle = float.Parse(targetAngle[2], System.Globalization.CultureInfo.InvariantCulture);
 			SmoothFollow curFollow = cameraTransform.GetComponent<SmoothFollow>();
 			if (curFollow != null) {
 				curFollow.distance = tempDistance;
