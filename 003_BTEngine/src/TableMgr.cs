@@ -120,38 +120,30 @@ public class TableMgr
 	
 	public void ResourceReadyCallback2( string path,string name ,UnityEngine.Object obj,object customData)
 	{
+        // A missing table still counts down, so the read-finished event fires and the bundle is let go.
         if (obj == null)
         {
             Debug.LogError(path + "  " + name + " Load null ");
-            mCount--;
-            if( mCount == 0 )
-            {
-                if( OnFileReadFinish != null )
-                {
-                    OnFileReadFinish();
-                }
-                MyDebug.Log("Unity read table finish");
-            }
-            LocalResMgr.Instance.DiscardUsage(this, path, null);
-            return;
         }
-
-        TextAsset u3dTextAsset = obj as TextAsset;
-
-        MemoryStream temp = new MemoryStream(u3dTextAsset.bytes);
-        StreamReader sr = new StreamReader(temp);
-
-        mfiledicstream[name] = sr;
-
-        // When a listener is attached, the stream exists only during this call: the listener reads
-        // it through GetFileCfgstream(name), and then it is closed and removed. With no listener,
-        // it stays stored until ClearFildCfg.
-        if (OnFileLoaded != null)
+        else
         {
-            OnFileLoaded(name);
-            temp.Close();
-            mfiledicstream.Remove(name);
-            sr.Close();
+            TextAsset u3dTextAsset = obj as TextAsset;
+
+            MemoryStream temp = new MemoryStream(u3dTextAsset.bytes);
+            StreamReader sr = new StreamReader(temp);
+
+            mfiledicstream[name] = sr;
+
+            // When a listener is attached, the stream exists only during this call: the listener reads
+            // it through GetFileCfgstream(name), and then it is closed and removed. With no listener,
+            // it stays stored until ClearFildCfg.
+            if (OnFileLoaded != null)
+            {
+                OnFileLoaded(name);
+                temp.Close();
+                mfiledicstream.Remove(name);
+                sr.Close();
+            }
         }
 
 		mCount--;
