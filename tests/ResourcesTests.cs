@@ -188,6 +188,25 @@ public class ResourcesTests
     }
 
     [Fact]
+    public void ServerFilesThatKeepFailingAskToQuitOnce()
+    {
+        foreach (string missing in new[] { "ver/version.txt", "res/resList.txt" })
+        {
+            Fresh();
+            List<string> log = new List<string>();
+            using HttpListener server = Serve("", "version/server", log);
+            File.Delete(Path.Combine(Served, missing));
+            Package();
+            LoadingScene scene = new LoadingScene();
+
+            Assert.True(Run(() => scene.box.mBox.activeSelf));
+            Assert.StartsWith("Could not get the", scene.box.msgText.text);
+            Run(() => false);
+            lock (log) Assert.Equal(6, log.FindAll(p => p == missing).Count);
+        }
+    }
+
+    [Fact]
     public void BundleCacheCountsOwnersAndUnloadsAtZero()
     {
         Fresh();
@@ -219,6 +238,11 @@ public class ResourcesTests
         LocalResMgr.Instance.GetLocalResource(this, "UI/uiitemicon.Unity3D", "uiitemicon", cb, eResourceType.t_gameobject, eOrder.o_ui, null);
         Assert.True(Pump(() => got.Count == 3));
         Assert.Equal(new[] { "uiitemicon", "missing:null", "fontBattle" }, got);
+        // A type outside the loader's list, such as a packed map, loads as any asset.
+        Host.PlaceBundle("version/UI/dependices/uiitemicon", "UI/packed.Unity3D");
+        LocalResMgr.Instance.GetLocalResource(this, "UI/packed.Unity3D", "uiitemicon", cb, eResourceType.t_map_pak, eOrder.o_default, null);
+        Assert.True(Pump(() => got.Count == 4));
+        Assert.Equal("uiitemicon", got[3]);
     }
 
     [Fact]
@@ -272,10 +296,11 @@ public class ResourcesTests
     [Fact]
     public void JsonReaderParsesNestedValuesAndWritesThemBack()
     {
-        string text = "{\n  \"name\": \"Li, \\\"the {brave}\\\" [1]\",\n  \"level\": 12,\n  \"rate\": 0.5,\n  \"vip\": true,\n"
+        string text = "{\n  \"name\": \"Li, \\\"the {brave}\\\" [1]\",\n  \"home town\": \"Bei jing\",\n  \"level\": 12,\n  \"rate\": 0.5,\n  \"vip\": true,\n"
             + "  \"guild\": null,\n  \"bag\": {\"slots\": [1, 2, {\"id\": 7}], \"open\": false}\n}\n";
         JsonObject o = new JsonObject(text);
         Assert.Equal("Li, \"the {brave}\" [1]", o["name"].Value);
+        Assert.Equal("Bei jing", o["home town"].Value);
         Assert.Equal(12, o["level"].GetValue<int>());
         Assert.Equal(0.5, o["rate"].GetValue<double>());
         Assert.True(o["vip"].GetValue<bool>());
@@ -295,6 +320,18 @@ public class ResourcesTests
         if (Directory.Exists(local))
             Directory.Delete(local, true);
         Copy(Path.Combine(Data, "autoupdate", "local"), local);
+        // A file that does not match its MD5 in the server's list is not stored, nor is the list.
+        string hero = Path.Combine(Served, "AutoUpdate/StreamingAssets/hero.txt");
+        File.WriteAllText(hero, "hero v3\n");
+        string error = null;
+        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Error) error = c; });
+        new GameObject("AutoUpdate").AddComponent<AutoUpdate>();
+        Assert.True(Run(() => error != null));
+        Assert.Contains("hero.txt", error);
+        Assert.Equal("hero v1\n", File.ReadAllText(Path.Combine(local, "hero.txt")));
+        Assert.DoesNotContain("boss.txt", File.ReadAllText(Path.Combine(local, "MD5.txt")));
+        File.WriteAllText(hero, "hero v2\n");
+        log.Clear();
         new GameObject("AutoUpdate").AddComponent<AutoUpdate>();
 
         Assert.True(Run(() => File.ReadAllText(Path.Combine(local, "MD5.txt")).Contains("boss.txt")));

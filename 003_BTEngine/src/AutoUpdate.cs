@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
 using UnityEngine;
 
 public class AutoUpdate : MonoBehaviour
@@ -76,6 +77,12 @@ public class AutoUpdate : MonoBehaviour
             if (!string.IsNullOrEmpty(w.error))
             {
                 Debug.LogError("download failed: " + file + ", " + w.error);
+                return;
+            }
+            string md5 = BitConverter.ToString(MD5.Create().ComputeHash(w.bytes)).Replace("-", "");
+            if (!ServerResVersion.Exists(item => item.Path == file && item.md5.Equals(md5, StringComparison.OrdinalIgnoreCase)))
+            {
+                Debug.LogError("md5 mismatch: " + file);
                 return;
             }
             ReplaceLocalRes(file, w.bytes);

@@ -517,7 +517,7 @@ public class ResourcesVersion
 
 		WWWResourceManager.DestoryResourceLoader(resLoader);
 
-		if (!isLoad)
+		if (!isLoad && loadServerVersionNum >= 0)
 		{
 			WWWResourceManager.AddLoadTask(resName,resUrl,OnLoadVersionFinished,true);
 			WWWResourceManager.DoLoadTask();
@@ -665,7 +665,7 @@ public class ResourcesVersion
 		
 		WWWResourceManager.DestoryResourceLoader(resLoader);
 		
-		if (!isLoad)
+		if (!isLoad && loadServerResListNum >= 0)
 		{
 			WWWResourceManager.AddLoadTask(resName,resUrl,OnLoadResListFinished,true);
 			WWWResourceManager.DoLoadTask();	

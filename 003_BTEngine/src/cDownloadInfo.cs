@@ -181,7 +181,7 @@ public class cDownloadInfo
                     return typeof(TextAsset);
                 default:
                     Debug.LogError(m_strPerfabName + "  error");
-                    return Type.EmptyTypes[0];
+                    return typeof(UnityEngine.Object);
             }
         }
     }

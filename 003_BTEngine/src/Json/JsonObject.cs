@@ -52,7 +52,7 @@ namespace Json
 					continue;
 				}
 				//双引号中的空格进行特殊化处理
-				if (chr == ' ' && !isQuote) {
+				if (chr == ' ' && !isQuote && quoteStack.Count == 0) {
 					continue;
 				}
 				if (chr == '\'' || chr == '"' ) {
