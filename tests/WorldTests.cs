@@ -223,15 +223,15 @@ public class WorldTests
         UnityFrameRun.ReleaseFrameCall(frame);
         PlayerLoop.RunFrames(3);
         Assert.Equal(3, frames);
-        // LoadTaskMgr: a task that can run alongside lets the next begin; the end comes after the last.
+        // LoadTaskMgr: a task that can run alongside lets the next begin; the end comes after the last one's own callback.
         List<int> begun = new List<int>();
-        bool finished = false;
-        Task a = new Task(0, true), b = new Task(1, false), c = new Task(2, false);
+        bool finished = false, stored = false;
+        Task a = new Task(0, true), b = new Task(1, false), c = new Task(2, false, () => stored = true);
         LoadTaskMgr queue = Singleton<LoadTaskMgr>.Instance;
         queue.AddLoadTask(a);
         queue.AddLoadTask(b);
         queue.AddLoadTask(c);
-        queue.Start(() => finished = true, t => begun.Add(((Task)t).id));
+        queue.Start(() => finished = stored, t => begun.Add(((Task)t).id));
         Assert.Equal(new[] { 0, 1 }, begun);
         a.OnEnd();
         Assert.Equal(new[] { 0, 1, 2 }, begun);
@@ -246,7 +246,7 @@ public class WorldTests
     {
         public int id;
 
-        public Task(int id, bool canSync) : base(null, canSync)
+        public Task(int id, bool canSync, VoidDelegate done = null) : base(done, canSync)
         {
             this.id = id;
         }
@@ -290,6 +290,42 @@ public class WorldTests
         LoadModelToPool.sceneModelLoader.LoadToPool(toLoad, p => got = p, "hero", null);
         Assert.True(PlayerLoop.RunUntil(() => got != null, 50));
         return SpwanPrefabManager.GetEntityPrefab(7, "m_hero").GetComponent<EntityController>();
+    }
+
+    // A bundle <assetPath> holding one shipped prefab under the name <name>.
+    static void Prefab(string name, string shipped, string assetPath)
+    {
+        string dir = Path.Combine(Host.Root, "models", name);
+        Directory.CreateDirectory(dir);
+        File.Copy(Path.Combine(Host.Repo, "003_BTEngine", "Data", shipped), Path.Combine(dir, name + ".prefab"), true);
+        Host.PlaceBundle(dir, assetPath);
+    }
+
+    [Fact]
+    public void PlaceholderSkinPlainPrefabAndMissingRowLeaveTheRestOfTheLoad()
+    {
+        Scene();
+        Prefab("m_knight", "world/Unit/Unit_Entity/m_hero/m_hero.prefab", "Unit/Unit_Entity/m_knight.Unity3D");
+        Prefab("m_rock", "world/Effect/Skill/fx_common/fx_hit.prefab", "Unit/Unit_Entity/m_rock.Unity3D");
+        Prefab("m_moss", "world/Effect/Skill/fx_common/fx_hit.prefab", "Unit/SkinPool/m_moss.Unity3D");
+        TableFile rows = new TableFile("c_fbx_build_param");
+        rows.AnalyzeString("prefabName\tskinName\ttexTureName\tanimationName\r\nm_knight\t0_skin\tm_hero_d\tm_hero_ctrl\r\nm_rock\tm_moss\t\t\r\n");
+        c_fbx_build_param.Load(rows);
+        Dictionary<string, LoadModelToPool.ToLoadInfo> toLoad = new Dictionary<string, LoadModelToPool.ToLoadInfo>();
+        foreach (string name in new[] { "m_knight", "m_rock", "m_ghost" })
+            LoadModelToPool.ParseResNameToPath(LoadModelToPool.LoadPrefabType.entity, name, toLoad);
+        object got = null;
+        LoadModelToPool.sceneModelLoader.LoadToPool(toLoad, p => got = p, "models", null);
+        Assert.True(PlayerLoop.RunUntil(() => got != null, 50));
+
+        // The placeholder skin still leaves the controller and the material; the skin on a prefab with no
+        // entity controller is left out; the model with no row is skipped.
+        EntityController knight = SpwanPrefabManager.GetEntityPrefab(9, "m_knight").GetComponent<EntityController>();
+        Assert.Equal("m_hero_ctrl", knight.animator.runtimeAnimatorController.name);
+        Assert.Equal("m_hero_d", knight.skinMeshRenderer.sharedMaterial.name);
+        Assert.True(PoolManager.Pools["EntityPool"].prefabPools.ContainsKey("m_rock"));
+        Assert.Contains(Log, l => l.Contains("not get entity controller"));
+        Assert.False(PoolManager.Pools["EntityPool"].prefabPools.ContainsKey("m_ghost"));
     }
 
     [Fact]

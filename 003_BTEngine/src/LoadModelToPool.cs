@@ -348,7 +348,7 @@ public class LoadModelToPool
                                 entityObject.name = entityName;
                                 EntityController entityController = entityObject.GetComponent<EntityController>();
                                 GameObject skinObj = null;
-                                if (skin != null)
+                                if (skin != null && entityController != null)
                                 {
                                     skinObj = UnityEngine.Object.Instantiate(skin) as GameObject;
                                     skinObj.transform.parent = entityController.character.transform;
@@ -664,6 +664,10 @@ public class LoadModelToPool
                     if (item.Value.prefabType.Equals(LoadPrefabType.entity) || item.Value.prefabType.Equals(LoadPrefabType.call))
                     {
                         c_fbx_build_param fBXParam = c_fbx_build_param.GetThis(item.Key);
+                        if (fBXParam == null)
+                        {
+                            continue;
+                        }
                         if (!string.IsNullOrEmpty(fBXParam.prefabName))
                         {
                             LoadingInfo loading = new LoadingInfo();
@@ -675,11 +679,7 @@ public class LoadModelToPool
                         }
                         LoadingInfo skinLoading = new LoadingInfo();
                         LoadModelToPool.ToLoadInfo skin = ParseResNameToPath(LoadPrefabType.skin, fBXParam.skinName, null);
-                        if (fBXParam.skinName.Equals("0_skin"))
-                        {
-                            continue;
-                        }
-                        if (!string.IsNullOrEmpty(fBXParam.skinName))
+                        if (!string.IsNullOrEmpty(fBXParam.skinName) && !fBXParam.skinName.Equals("0_skin"))
                         {
                             skinLoading.path = skin.prefabPath;
                             skinLoading.name = fBXParam.skinName;
@@ -689,11 +689,7 @@ public class LoadModelToPool
                         }
                         LoadingInfo ctrlLoading = new LoadingInfo();
                         LoadModelToPool.ToLoadInfo anim = ParseResNameToPath(LoadPrefabType.anim, (fBXParam.animationName), null);
-                        if (fBXParam.animationName.Equals("0_controller"))
-                        {
-                            continue;
-                        }
-                        if (!string.IsNullOrEmpty(fBXParam.animationName))
+                        if (!string.IsNullOrEmpty(fBXParam.animationName) && !fBXParam.animationName.Equals("0_controller"))
                         {
                             ctrlLoading.path = anim.prefabPath;
                             ctrlLoading.name = fBXParam.animationName;

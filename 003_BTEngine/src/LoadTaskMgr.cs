@@ -21,12 +21,12 @@ public class ILoadTask {
 	
 	public void OnEnd()
 	{
-		Singleton<LoadTaskMgr>.Instance.LoadNext();
-		
 		if(mCallBack != null)
 			mCallBack();
 		
 		mCallBack = null;
+		
+		Singleton<LoadTaskMgr>.Instance.LoadNext();
 	}
 }
 
