@@ -442,7 +442,8 @@ public class StoryTests
         Event<Event_SetBubbleTips>("Tips", new { mTargetObject = hero, mShowTime = 0.5f }).PlayBubbleTips();
         Event<Event_SetGenericTips>("Tips", new { mShowTime = 0.5f }).PlayGenericTips();
         Event<Event_SetCompressEffect>("Tips", new { upStartPositionY = 0.5f, showTime = 0.5f }).PlayCompressEffect();
-        Event<Event_SetCompressTips>("Tips", new { idText = 201, isShreeD = true, spwanName = "EntityPool", mShowTime = 1.5f }).PlayCompressTips();
+        Event<Event_SetCompressTips>("Tips", new { idText = 201, isShreeD = true, spwanName = "EntityPool", mShowTime = 1.5f, isClickTrigger = true, mLastStory = "story_001" })
+            .PlayCompressTips();
         Transform model = Clone("compressTips").Find("3DIcon").GetChild(0);
         Transform[] shown = { Clone("subtitleTips"), Clone("bubbleTips"), Clone("genericTips"), Clone("compressEffect") };
         PlayerLoop.RunSeconds(0.4f);
@@ -459,6 +460,9 @@ public class StoryTests
         Assert.Equal(0f, Clone("compressTips").GetComponent<UIWidget>().alpha);
         Assert.False(model.gameObject.activeSelf);
         Assert.Contains(model, pool.prefabPools["hero"].despawned);
+        // Played again, the bars show again.
+        Event<Event_SetCompressEffect>("Tips").PlayCompressEffect();
+        Assert.True(shown[3].gameObject.activeSelf);
 
         Event<Event_SetSubtitleTips>("Talk", new { isClickTrigger = true }).PlaySubtitleTips();
         Transform tip = Clone("subtitleTips");
@@ -468,7 +472,10 @@ public class StoryTests
         Event<Event_SetCompressTips>("Talk", new { isClickTrigger = true }).PlayCompressTips();
         tip = Clone("compressTips");
         PlayerLoop.RunSeconds(1.1f);
+        // Only the shown tip answers the button: the one closed by its time let go of it.
+        cutscene.Stop();
         Click(tip.Find("Button/btn_compressTips"));
+        Assert.False(cutscene.isPlaying);
         PlayerLoop.RunSeconds(0.5f);
         Assert.True(tip.Find("2DIcon").gameObject.activeSelf);
         PlayerLoop.RunSeconds(0.6f);

@@ -21,8 +21,8 @@ public class Event_SetCompressEffect : CutsceneEvent
         if (tmpCompressTips == null)
         {
             tmpCompressTips = StoryLinePrefab.instance.GetCompressEffect();
-            tmpCompressTips.gameObject.SetActive(true);
         }
+        tmpCompressTips.gameObject.SetActive(true);
 
         Vector3 upstart = new Vector3(0f,upStartPositionY,0f);
         upstart = StoryLinePrefab.OffsetToPosition(upstart);

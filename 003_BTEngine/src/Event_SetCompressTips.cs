@@ -243,6 +243,7 @@ public class Event_SetCompressTips : CutsceneEvent
 
     void OnShowTimeEndClick()
     {
+        StoryLinePrefab.OnClickStoryLineEvent -= OnButtonClick;
         TweenAlpha tmpalpha = compressTips.GetComponent<TweenAlpha>();
         if (tmpalpha != null)
         {
