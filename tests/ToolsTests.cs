@@ -108,6 +108,12 @@ public class ToolsTests
         Assert.False(Screen.autorotateToPortrait);
         Assert.True(Screen.autorotateToLandscapeRight);
         Assert.False(ls.enabled);
+        // Held in landscape at the start, the device still may not turn to portrait.
+        Screen.autorotateToPortrait = true;
+        Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
+        new GameObject("LockScreen").AddComponent<LockScreen>();
+        Input.deviceOrientation = DeviceOrientation.Unknown;
+        Assert.False(Screen.autorotateToPortrait);
         Screen.orientation = ScreenOrientation.LandscapeLeft;
     }
 

@@ -38,13 +38,12 @@ public class LockScreen : MonoBehaviour
             {
                 Screen.orientation = ScreenOrientation.LandscapeRight;
             }
-            Screen.orientation = ScreenOrientation.AutoRotation;
-
-            Screen.autorotateToLandscapeLeft = true;
-            Screen.autorotateToLandscapeRight = true;
-            Screen.autorotateToPortrait = false;
-            Screen.autorotateToPortraitUpsideDown = false;
-
         }
+        Screen.orientation = ScreenOrientation.AutoRotation;
+
+        Screen.autorotateToLandscapeLeft = true;
+        Screen.autorotateToLandscapeRight = true;
+        Screen.autorotateToPortrait = false;
+        Screen.autorotateToPortraitUpsideDown = false;
     }
 }
